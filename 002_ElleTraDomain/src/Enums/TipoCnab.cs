@@ -1,0 +1,10 @@
+namespace ElleTra.Domain.Enums;
+
+public enum TipoCnab
+{
+    /// <summary>
+    /// The numbers stand as codes and do not give the record length.
+    /// </summary>
+    Cnab400 = 0,
+    Cnab240 = 1
+}

@@ -1,0 +1,11 @@
+namespace ElleTra.Domain.Enums;
+
+public enum TipoMovimentacao
+{
+    /// <summary>
+    /// Ordinal values are stored, so new members go at the end.
+    /// </summary>
+    Entrada,
+    Saida,
+    Tranferencia
+}

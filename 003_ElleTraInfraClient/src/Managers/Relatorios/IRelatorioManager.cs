@@ -1,0 +1,18 @@
+using ElleTra.Application.Features.Relatorios.Queries;
+using ElleTra.Application.Models.DTOs;
+using ElleTra.Application.Models.DTOs.Relatorios;
+using ElleTra.Shared.Wrapper;
+
+namespace ElleTra.Infra.Client.Managers.Relatorios;
+
+/// <summary>
+/// Builds the overdue payers report from the query filters.
+/// </summary>
+public interface IRelatorioManager : IManager
+{
+    /// <summary>
+    /// The DTO type name is spelled as declared and must stay in sync.
+    /// </summary>
+    Task<IResponse<ElleTra.Application.Models.DTOs.Relatorios.ElleTra.Application.Models.DTOs.Relatorios.RelatorioInadinplentesDTO>> GerarRelatorioInadimplentesAsync(
+        RelatorioInadimplentesQuery query);
+}

@@ -1,0 +1,16 @@
+using Microsoft.JSInterop;
+using Radzen;
+using ElleTra.Domain.Dto;
+using ElleTra.Domain.Validation;
+using ElleTra.Infra.Client.Services.Notifications;
+
+namespace ElleTra.WebAssembly.Components;
+
+/// <summary>
+/// A period from Inicio to Fim. Both dates are included.
+/// </summary>
+public struct PeriodoData
+{
+    public DateOnly Inicio { get; set; }
+    public DateOnly Fim { get; set; }
+}
