@@ -1,0 +1,7 @@
+namespace ElleTra.Infra.Shared.Routes
+{
+    public static class RelatoriosRoutes
+    {
+        public const string RelatorioInadimplentes = "api/relatorios/inadimplentes";
+    }
+}
