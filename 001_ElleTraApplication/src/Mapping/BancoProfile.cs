@@ -2,7 +2,6 @@ using AutoMapper;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Entities;
-using ElleTra.Domain.Extensions;
 
 namespace ElleTra.Application.Mapping
 {

@@ -17,7 +17,7 @@ public class ClienteProfile : Profile
             nameof(Cliente.GrupoCliente),
             nameof(Cliente.Cep),
             nameof(Cliente.Municipio),
-            nameof(Cliente.AniversarioDia),
+            nameof(Cliente.AnivesarioDia),
             nameof(Cliente.AniversarioMes)
         ];
         // The reverse map ignores Municipio and GrupoCliente so saving a paged row never

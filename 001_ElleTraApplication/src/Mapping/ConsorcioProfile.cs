@@ -10,7 +10,7 @@ public class ConsorcioProfile : Profile
     {
         // Linked generators and installations are left untouched when a DTO is mapped back onto a
         // Consorcio.
-        string[] ignorar = [nameof(Consorcio.Usinas), nameof(Consorcio.Instalacoes)];
+        string[] ignorar = [nameof(Consorcio.Instalacoes)];
         CreateMap<Consorcio, ConsorcioDto>()
             .ReverseMap()
             .ForAllMembers(d => { if (ignorar.Contains(d.DestinationMember.Name)) d.Ignore(); });

@@ -10,8 +10,8 @@ internal class EstadoTituloConverter : ITypeConverter<string, EstadoTitulo>
         : source.ToLower() switch
         {
             "baixado" => EstadoTitulo.Baixado,
-            "em aberto" => EstadoTitulo.Aberto,
-            "entrada normal" => EstadoTitulo.Aberto,
+            "em aberto" => EstadoTitulo.EmAberto,
+            "entrada normal" => EstadoTitulo.EmAberto,
             "liquidado" => EstadoTitulo.Liquidado,
             _ => EstadoTitulo.Outros,
         };

@@ -11,7 +11,7 @@ public class UsuarioProfile : Profile
     public UsuarioProfile()
     {
         string[] Ignorar = { "CaixaRecebimento", "CaixaDestinoFechamento", "GrupoUsuario", "FotoUsuario" };
-        _ = CreateMap<Usuario, UsuarioDto>()
+        CreateMap<Usuario, UsuarioDto>()
             .ForMember(d => d.SenhaHash, mo => mo.Ignore())
             .ForMember(d => d.CaixaDestinoFechamentoDescricao, mo => mo.MapFrom(s => s.CaixaDestinoFechamento.Descricao))
             .ForMember(d => d.CaixaRecebimentoDescricao, mo => mo.MapFrom(s => s.CaixaRecebimento.Descricao))
@@ -21,7 +21,7 @@ public class UsuarioProfile : Profile
             {
                 if (Ignorar.Contains(mo.DestinationMember.Name))
                 {
-                    _ = mo.Ignore();
+                    mo.Ignore();
                 }
             });
 

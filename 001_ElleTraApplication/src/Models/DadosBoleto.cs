@@ -1,5 +1,4 @@
 #nullable disable
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Application.Models.DTOs;
 
 namespace ElleTra.Application.Models

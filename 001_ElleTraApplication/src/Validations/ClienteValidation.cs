@@ -25,7 +25,7 @@ namespace ElleTra.Application.Validations
 
             // Only users with the role "Clientes.Cadastrar.SemCpfCnpj" may leave CPF/CNPJ empty.
             // For everyone else a null or empty value fails.
-            RuleFor(x => x.CpfCnpj).Custom(async (c, d) =>
+            RuleFor(x => x.CpfCnpj).CustomAsync(async (c, d, ct) =>
             {
                 if ((await CurrentUserService.GetUserPricipal()).IsInRole("Clientes.Cadastrar.SemCpfCnpj") == false &&
                     string.IsNullOrEmpty(c))

@@ -136,7 +136,7 @@ public class CarteiraCobranca : BaseEntity
     public int? TipoDesconto { get; set; } = 0;
 
     // Registro header de lote
-    public TipoEncaminhamento? TipoEncaminhamento { get; set; } = TipoEncaminhamento.Nenhum;
+    public TipoEncaminhamento? TipoEncaminhamento { get; set; } = Enums.TipoEncaminhamento.Nenhum;
 
     // Taxas de cobrança
 

@@ -10,5 +10,7 @@ public enum EstadoTitulo
     Liquidado = 2,
     Baixado = 3,
     Rejeitado = 4,
-    Importado = 5
+    Importado = 5,
+    Cancelado = 6,
+    Outros = 7
 }

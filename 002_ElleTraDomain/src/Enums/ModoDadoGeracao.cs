@@ -9,5 +9,6 @@ public enum ModoDadoGeracao
     /// The numeric values do not follow declaration order. Keep the explicit numbers when
     /// reordering.
     /// </summary>
-    Manual = 2
+    Manual = 2,
+    Encargos = 4
 }

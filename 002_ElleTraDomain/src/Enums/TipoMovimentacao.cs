@@ -7,5 +7,6 @@ public enum TipoMovimentacao
     /// </summary>
     Entrada,
     Saida,
-    Tranferencia
+    Tranferencia,
+    AjustesCC
 }

@@ -96,5 +96,5 @@ public class CarteiraCobrancaDto
     /// Defaults to two spaces, which fills the fixed-width field when no instalment count applies.
     /// </summary>
     public string QuantidadePagamentos { get; set; } = "  ";// Esta propriedade refere se no caso de parcelamentos, ao número de prestações atualmente emitidos.Validação: Campo numérico com preenchimento obrigatório, quando se tratar de boleto de cobrança com parcela única podendo aceitar no lugar de número, os caracteres “ * “para boletos vencidos e “ 99 ” para boletos vincendo,sendo, “** “ caractere padrão quando não se aplica a quantidade de parcelas, exemplo de cartão de crédito.
-    public TipoEncaminhamento? TipoEncaminhamento { get; set; } = Domain.Enums.TipoEncaminhamento.ByEmail; //Solução de entrega que será utilizada para o pagador receber o boleto, usando um dos valores
+    public TipoEncaminhamento? TipoEncaminhamento { get; set; } = Domain.Enums.TipoEncaminhamento.Email; //Solução de entrega que será utilizada para o pagador receber o boleto, usando um dos valores
 }

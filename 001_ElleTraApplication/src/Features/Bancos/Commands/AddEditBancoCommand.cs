@@ -5,7 +5,6 @@ using Microsoft.EntityFrameworkCore;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Validation;
 using ElleTra.Domain.Entities;
 using ElleTra.Shared.Wrapper;
 

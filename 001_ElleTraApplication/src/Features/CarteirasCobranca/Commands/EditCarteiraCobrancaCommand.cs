@@ -11,13 +11,6 @@ using ElleTra.Shared.Wrapper;
 
 namespace ElleTra.Application.Features.CarteirasCobranca.Commands
 {
-    public class EditLogoBoletoCommand : IRequest<IResponse<int>>
-    {
-        public int CatCobId { get; set; }
-        public byte[] Bytes { get; set; }
-        public string Nome { get; set; }
-    }
-
     internal class EditLogoBoletoCommandHandler : RepoMapperCacheHandler, IRequestHandler<EditLogoBoletoCommand, IResponse<int>>
     {
 

@@ -1,6 +1,5 @@
 using FluentValidation;
 using MediatR;
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Shared.Wrapper;

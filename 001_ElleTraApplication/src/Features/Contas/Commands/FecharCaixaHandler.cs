@@ -8,7 +8,6 @@ using ElleTra.Domain.Enums;
 using ElleTra.Shared.Wrapper;
 using AutoMapper;
 using MediatR;
-using Drabero.Aplicacao.Interfaces;
 
 namespace ElleTra.Application.Features.Contas.Commands;
 
@@ -44,7 +43,7 @@ internal class FecharCaixaHandler(ICacheService cacheService, IMapper mapper, IE
         var NovaMovimentacao = new Movimentacao
         {
             DataHora = DataFechamento,
-            TipoMovimentacao = TipoMovimentacao.Transferencia,
+            TipoMovimentacao = TipoMovimentacao.Tranferencia,
             Valor = SaldoFechamento,
             ContaOrigemId = Usuario.CaixaRecebimentoId,
             ContaDestinoId = Usuario.CaixaDestinoFechamentoId,

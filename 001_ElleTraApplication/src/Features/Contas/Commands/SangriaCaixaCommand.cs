@@ -53,7 +53,7 @@ internal class SangrarCaixaHandler(ICacheService cacheService, IMapper mapper, I
             var NovaMovimentacao = new Movimentacao()
             {
                 DataHora = DateTime.Now,
-                TipoMovimentacao = TipoMovimentacao.Transferencia,
+                TipoMovimentacao = TipoMovimentacao.Tranferencia,
                 Valor = request.Model.Valor,
                 ContaOrigemId = Caixa.Id,
                 ContaDestinoId = CaixaDestino.Id,

@@ -24,7 +24,7 @@ namespace ElleTra.Application.Features.Contratos.Commands
                     return Response.Fail("Contrato não encontrado");
                 }
 
-                contrato.Status = EstadoContrato.Desativado;
+                contrato.Status = EstadoContrato.Inativo;
                 await repo.SaveChangesAsync();
 
                 return Response.Success();

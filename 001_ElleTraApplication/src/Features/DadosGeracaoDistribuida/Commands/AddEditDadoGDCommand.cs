@@ -31,11 +31,11 @@ namespace ElleTra.Application.Features.DadosGeracaoDistribuida.Commands
 			{
 				// The key is installation + year + month + modality, and rows in GD or GDLocal
 				// mode are never matched here.
-				DadoGeracaoDistribuida dadoExistente = await repo.DadosGeracaoDistribuida.FirstOrDefaultAsync(x => x.Instalacao == request.Dado.Instalacao && x.PeriodoAno == request.Dado.PeriodoAno && x.PeriodoMes == request.Dado.PeriodoMes && x.Modalidade == request.Dado.Modalidade && x.Modo != ModoDadoGeracao.GD
-				&& x.Modo != ModoDadoGeracao.GDLocal);
+				DadoGeracaoDistribuida dadoExistente = await repo.DadosGeracaoDistribuida.FirstOrDefaultAsync(x => x.Instalacao == request.Dado.Instalacao && x.PeriodoAno == request.Dado.PeriodoAno && x.PeriodoMes == request.Dado.PeriodoMes && x.Modalidade == request.Dado.Modalidade && x.Modo != ModoDadoGeracao.ImportadoAqruivoGD
+				&& x.Modo != ModoDadoGeracao.ImportadoAqruivoGD27Col);
 				if (dadoExistente != null)
 				{
-					if(dadoExistente.Modo != ModoDadoGeracao.GD)
+					if(dadoExistente.Modo != ModoDadoGeracao.ImportadoAqruivoGD)
 					{
 						mapper.Map(request.Dado, dadoExistente);
 					}
@@ -112,7 +112,7 @@ namespace ElleTra.Application.Features.DadosGeracaoDistribuida.Commands
 					if (t != null)
 					{
 						// Se o existente for GD, não pode atualizar
-						if (t.Modo == ModoDadoGeracao.GD || t.Modo == ModoDadoGeracao.GDLocal)
+						if (t.Modo == ModoDadoGeracao.ImportadoAqruivoGD || t.Modo == ModoDadoGeracao.ImportadoAqruivoGD27Col)
 							continue;
 						                      
 
@@ -130,7 +130,7 @@ namespace ElleTra.Application.Features.DadosGeracaoDistribuida.Commands
 					else
 					{
 						// Novo registro
-						dado.Modo = ModoDadoGeracao.GD;
+						dado.Modo = ModoDadoGeracao.ImportadoAqruivoGD;
 						dado.InstalacaoRecedoraId = instalacoes.FirstOrDefault(x => x.NumeroInstalacao == item.Instalacao)?.Id;
 						await repo.DadosGeracaoDistribuida.AddAsync(dado);
 					}					

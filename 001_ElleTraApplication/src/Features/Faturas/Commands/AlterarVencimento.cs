@@ -6,7 +6,6 @@ using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Factories;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Domain.Entities;
-using ElleTra.Shared.Constants.Application;
 using ElleTra.Shared.Constants.Permission;
 using ElleTra.Shared.Wrapper;
 

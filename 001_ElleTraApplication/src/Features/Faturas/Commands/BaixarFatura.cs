@@ -35,7 +35,7 @@ internal class BaixarFaturaHandler : RepoMapperCacheHandler, IRequestHandler<Bai
             if (fatura == null)
                 return await Response.FailAsync($"Fatura não encontrada");
 
-            if (fatura.Estado != EstadoTitulo.EM_ABERTO)
+            if (fatura.Estado != EstadoTitulo.EmAberto)
                 return await Response.FailAsync("Só é possível dar baixa em uma fatura que esteja com estado 'Em Aberto'");
 
             if (fatura.CarteiraCobranca == null)

@@ -32,7 +32,7 @@ internal class MarcarFaturasComoImpressasHandler : RepoMapperCacheHandler, IRequ
             var fatura = repo.Titulos.Find(id);
             if (fatura != null)
             {
-                fatura.ImpressoEm = DateTime.Now;
+                fatura.Impresso = true;
             }
         }
 

@@ -38,7 +38,7 @@ internal class TituloBaixadoHandler
             }
 
             var agora = DateTime.Now;
-            titulo.Estado = EstadoTitulo.REMOVIDO_AUTOMATICO;
+            titulo.Estado = EstadoTitulo.Baixado;
             titulo.DataUltimaAlteracao = agora;
 
             repo.SaveChanges();

@@ -40,7 +40,7 @@ internal class TituloEmAbertoEventHandler
                 logger.LogError($"Titulo com NossoNumero {notification.Titulo.NossoNumero} não encontrado");
                 return;
             }
-            fatura.Estado = EstadoTitulo.EM_ABERTO;
+            fatura.Estado = EstadoTitulo.EmAberto;
             fatura.DataUltimaAlteracao = DateTime.Now;
             await repo.SaveChangesAsync();
         }

@@ -50,7 +50,7 @@ internal class TituloLiquidadoEventHandler : INotificationHandler<TituloLiquidad
             }
 
             var agora = DateTime.Now;
-            fatura.Estado = EstadoTitulo.LIQUIDADO;
+            fatura.Estado = EstadoTitulo.Liquidado;
             fatura.DataCredito = DateOnly.FromDateTime(agora);
             fatura.DataUltimaAlteracao = agora;
             fatura.Pago = true;
@@ -58,16 +58,16 @@ internal class TituloLiquidadoEventHandler : INotificationHandler<TituloLiquidad
 
             var recebimentoLiquidacao = new Recebimento(){
                 DataPagamento = notification.Titulo.DataCredito,
-                Origem = OrigemRecebimento.FATURA,
+                Origem = OrigemRecebimento.EnergiaInjetada,
                 CaixaDestinoId = fatura.CarteiraCobranca.DestinoContaId,
                 ContratoId = fatura.ContratoId,
                 Valor = fatura.ValorTitulo.Value,
-                Situacao = SituacaoRecebimento.APROVADO,
+                Situacao = SituacaoRecebimento.Liquidada,
                 ClienteId = fatura.ClienteId,
                 DataCadastro = agora,
                 Descricao = $"Recebimento do título {fatura.NossoNumero}",
                 DescontoAplicado = fatura.Contrato?.Desconto ?? 0,
-                ModoPagamento = ModoPagamento.CARTEIRA
+                ModoPagamento = ModoPagamento.Boleto
             };
 
             fatura.Contrato.CarteiraCobranca.DestinoConta.Saldo += recebimentoLiquidacao.Valor;

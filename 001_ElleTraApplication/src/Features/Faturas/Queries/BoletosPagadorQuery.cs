@@ -86,7 +86,7 @@ namespace ElleTra.Application.Features.Faturas.Queries
                             titulo.CarteiraCobrancaId = carteira.Id;
                             // This sets the state on the returned DTO, not on the new Titulo
                             // entity. The entity keeps whatever the mapping produced.
-                            item.Estado = EstadoTitulo.emAberto;
+                            item.Estado = EstadoTitulo.EmAberto;
                             titulo.Importado = true;
 
                             repo.Titulos.Add(titulo);

@@ -2,7 +2,6 @@ using AutoMapper;
 using FluentValidation;
 using MediatR;
 using Microsoft.Extensions.Logging;
-using ElleTra.Application.Features.Api.Queries;
 using ElleTra.Application.Features.CarteirasCobranca.Queries;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Factories;

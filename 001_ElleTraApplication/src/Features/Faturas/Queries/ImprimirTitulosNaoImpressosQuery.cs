@@ -51,7 +51,7 @@ namespace ElleTra.Application.Features.Faturas.Queries
                                     .ThenInclude(x => x.Instalacao)
                                     .ThenInclude(x => x.Municipio)
                                     .ThenInclude(x => x.Uf)
-                                .Where(x => !x.Impresso && !x.Importado && x.Estado == EstadoTitulo.registrado);
+                                .Where(x => !x.Impresso && !x.Importado && x.Estado == EstadoTitulo.EmAberto);
 
                 // Consultando os títulos
                 var rtitulo = await sender.Send(new ImprimirTitulosQuery()

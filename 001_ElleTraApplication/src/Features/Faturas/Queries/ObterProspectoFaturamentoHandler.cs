@@ -36,19 +36,19 @@ internal class ObterProspectoFaturamentoHandler : RepoMapperCacheHandler, IReque
                 .Include(x => x.Instalacao)
                 .Include(x => x.CarteiraCobranca)
                 .ThenInclude(x => x.Banco)
-                .Where(x => x.Status == Domain.Enums.ContratoStatus.Ativo);
+                .Where(x => x.Status == Domain.Enums.EstadoContrato.Ativo);
 
             // Every mode requires the contract's portfolio, no payment for the reference
             // month/year and a consumer instalação; request.Id means the client group, client or
             // instalação depending on the mode. An unlisted TipoProspeccao leaves only the
             // active-status filter.
-            if (request.TipoProspeccao == TipoProspeccao.PorGrupoClienteCarteira)
+            if (request.TipoProspeccao == TipoProspeccao.Todos)
                 query = query.Where(x => x.CarteiraCobrancaId == request.CarteiraCobrancaId && !x.Pagamentos.Any(p => p.MesRef == request.Mes && p.AnoRef == request.Ano) && x.Instalacao.Consumidora);
-            else if (request.TipoProspeccao == TipoProspeccao.PorGrupoCliente)
+            else if (request.TipoProspeccao == TipoProspeccao.Grupo)
                 query = query.Where(x => x.CarteiraCobrancaId == request.CarteiraCobrancaId && x.Cliente.GrupoClienteId == request.Id && !x.Pagamentos.Any(p => p.MesRef == request.Mes && p.AnoRef == request.Ano) && x.Instalacao.Consumidora);
-            else if (request.TipoProspeccao == TipoProspeccao.PorCliente)
+            else if (request.TipoProspeccao == TipoProspeccao.Cliente)
                 query = query.Where(x => x.CarteiraCobrancaId == request.CarteiraCobrancaId && x.ClienteId == request.Id && !x.Pagamentos.Any(p => p.MesRef == request.Mes && p.AnoRef == request.Ano) && x.Instalacao.Consumidora);
-            else if (request.TipoProspeccao == TipoProspeccao.PorInstalacao)
+            else if (request.TipoProspeccao == TipoProspeccao.Instalacao)
                 query = query.Where(x => x.CarteiraCobrancaId == request.CarteiraCobrancaId && x.InstalacaoId == request.Id && !x.Pagamentos.Any(p => p.MesRef == request.Mes && p.AnoRef == request.Ano) && x.Instalacao.Consumidora);
 
             var contratros = await query.ToListAsync();

@@ -11,12 +11,7 @@ using ElleTra.Application.Extentions;
 using ElleTra.Domain.Enums;
 using FluentValidation;
 using FluentValidation.Results;
-using ElleTra.Shared;
 using ElleTra.Application.Models;
-using ElleTra.Application.Models.Email;
-using ElleTra.Application.Models.FileManager;
-using ElleTra.Application.Features.Seeder;
-using ElleTra.Application.Queries;
 
 namespace ElleTra.Application.Features.Instalacoes.Commands
 {
@@ -50,7 +45,7 @@ namespace ElleTra.Application.Features.Instalacoes.Commands
                 // otherwise the bill keeps its earlier values.
                 if (request.PeriodoMes != null && request.PeriodoAno != null)
                 {
-                    var compensacao = await repo.DadosGeracaoDistribuida.FirstOrDefaultAsync(x => x.Instalacao.NumeroInstalacao == instalacao.NumeroInstalacao &&
+                    var compensacao = await repo.DadosGeracaoDistribuida.FirstOrDefaultAsync(x => x.Instalacao == instalacao.NumeroInstalacao &&
                                                                                             x.PeriodoAno == request.PeriodoAno && x.PeriodoMes == request.PeriodoMes);
                     if (compensacao != null)
                     {

@@ -7,7 +7,7 @@ using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Entities;
-using ElleTra.Domain.Enums.Titulo;
+using ElleTra.Domain.Enums;
 using ElleTra.Shared.Wrapper;
 
 namespace ElleTra.Application.Features.Instalacoes.Commands
@@ -33,7 +33,7 @@ namespace ElleTra.Application.Features.Instalacoes.Commands
                 // 2. Verificar se pertence a um contrato com status "Ativo"
                 var possuiContratoAtivo = await repo.Contratos.AnyAsync(x =>
                     x.InstalacaoId == request.Id
-                    && x.Status == ElleTra.Domain.Enums.EContratoStatus.Ativo);
+                    && x.Status == ElleTra.Domain.Enums.EstadoContrato.Ativo);
 
                 if (possuiContratoAtivo)
                 {
@@ -44,9 +44,9 @@ namespace ElleTra.Application.Features.Instalacoes.Commands
                 var possuiTitulosPendentes = await repo.Contratos.AnyAsync(x =>
                     x.InstalacaoId == request.Id
                     && x.Titulos.Any(t =>
-                            t.Estado != ETituloEstado.Baixado &&
-                            t.Estado != ETituloEstado.Liquidado &&
-                            t.Estado != ETituloEstado.Cancelado
+                            t.Estado != EstadoTitulo.Baixado &&
+                            t.Estado != EstadoTitulo.Liquidado &&
+                            t.Estado != EstadoTitulo.Cancelado
                     )
                 );
 

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Logging;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Shared.Extensions;
 using ElleTra.Shared.Wrapper;
 
 namespace ElleTra.Application.Features.Instalacoes.Queries;

@@ -9,6 +9,7 @@ using ElleTra.Application.Extentions;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Entities;
+using System.Linq.Dynamic.Core;
 
 namespace ElleTra.Application.Features.Instalacoes.Queries
 {
@@ -28,15 +29,16 @@ namespace ElleTra.Application.Features.Instalacoes.Queries
         public UsinasPaginadasHandler(ICacheService cacheService, IMapper mapper, IElleTraContext repo, ILogger<UsinasPaginadasHandler> logger) : base(cacheService, mapper, repo, logger) { }
         public async Task<IResponse<ListaPaginada<InstalacaoDto>>> Handle(UsinasPaginadasQuery request, CancellationToken cancellationToken)
         {
-            IQueryable<Instalacao> query;
-            if (request.WhereExpression != null)
-                query =  repo.Instalacoes.Where(request.WhereExpression);
-            else
-                query = repo.Instalacoes;
+            IQueryable<Instalacao> query = repo.Instalacoes.AsNoTracking();
+            if (!string.IsNullOrEmpty(request.Busca))
+                query = query.Where(request.Busca);
+            if (!string.IsNullOrEmpty(request.Ordenacao))
+                query = query.OrderBy(request.Ordenacao);
 
-            // The query is handed over unexecuted, so the filter and paging run in the database
-            // together and only the requested page is mapped to DTOs.
-            var result = await new ListaPaginada<InstalacaoDto>().MapFromAsync(query, mapper, request.PageNumber, request.PageSize);
+            var result = new ListaPaginada<InstalacaoDto> { Total = await query.CountAsync(cancellationToken) };
+            if (request.Skip is not null && request.Take is not null)
+                query = query.Skip((int)request.Skip).Take((int)request.Take);
+            result.Itens = mapper.Map<List<InstalacaoDto>>(await query.ToListAsync(cancellationToken));
 
             return await Response<ListaPaginada<InstalacaoDto>>.SuccessAsync(result);
         }

@@ -1,12 +1,10 @@
 using AutoMapper;
 using Microsoft.Extensions.Logging;
-using ElleTra.Application.Behaviours;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models.Requests;
 using ElleTra.Domain.Entities;
 using ElleTra.Shared.Wrapper;
-using Saigrejas.Aplicacao.Interfaces;
 
 namespace ElleTra.Application.Features.Recebimentos.Queries;
 

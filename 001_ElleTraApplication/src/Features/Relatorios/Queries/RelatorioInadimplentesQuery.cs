@@ -9,8 +9,9 @@ using ElleTra.Application.Features.Configs.Queries;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models;
-using ElleTra.Application.Models.DTOs.Relatorios.ElleTra.Application.Models.DTOs.Relatorios;
+using ElleTra.Application.Models.DTOs.Relatorios;
 using ElleTra.Domain.Entities;
+using ElleTra.Domain.Enums;
 using ElleTra.Shared.Wrapper;
 
 namespace ElleTra.Application.Features.Relatorios.Queries
@@ -97,8 +98,8 @@ namespace ElleTra.Application.Features.Relatorios.Queries
                 .Where(x => x.DataVencimento >= request.DataInicio
                 && x.DataVencimento <= request.DataFim
                 && x.Pago == false
-                && (x.Estado == TituloEstadoEnum.NaoBaixado
-                    || (x.Estado == TituloEstadoEnum.BaixadoPorDevolucao && x.BaixaManual == false))).OrderByDescending(x => x.DataVencimento)
+                && (x.Estado == EstadoTitulo.EmAberto
+                    || (x.Estado == EstadoTitulo.Baixado && x.BaixaManual == false))).OrderByDescending(x => x.DataVencimento)
                 .Select(x => new string[]{
                     x.DataVencimento.HasValue? x.DataVencimento.Value.ToString("dd/MM/yyyy") : "",
                     x.Cliente.Nome,

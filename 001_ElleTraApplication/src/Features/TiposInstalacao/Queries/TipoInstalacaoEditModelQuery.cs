@@ -5,7 +5,6 @@ using Microsoft.Extensions.Logging;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Models.Queries;
 using ElleTra.Domain.Entities;
 using ElleTra.Shared.Wrapper;
 

@@ -56,7 +56,7 @@ namespace ElleTra.Application.Features.Titulos.Events
                     {
                         logger.LogError(string.Join("; ", sicoob.Messages));
 
-                        titulo.Estado = EstadoTitulo.ERRO_EMISSAO;
+                        titulo.Estado = EstadoTitulo.Rejeitado;
                         titulo.MotivoOcorrenciaTexto = string.Join("; ", sicoob.Messages);
                         continue;
                     }
@@ -65,7 +65,7 @@ namespace ElleTra.Application.Features.Titulos.Events
 
                     titulo.CodigoBarras = titSicoob.CodigoBarras;
                     titulo.LinhaDigitavel = titSicoob.LinhaDigitavel;
-                    titulo.Estado = EstadoTitulo.EMITIDO;
+                    titulo.Estado = EstadoTitulo.EmAberto;
                     titulo.NossoNumero = titSicoob.NossoNumero;
 
                     await Task.Delay(60);

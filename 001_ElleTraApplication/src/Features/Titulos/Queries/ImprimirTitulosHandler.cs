@@ -9,8 +9,8 @@ using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Services;
 using ElleTra.Domain.Entities;
+using ElleTra.Domain.Enums;
 using ElleTra.Shared.Wrapper;
 using System;
 using System.Collections.Generic;
@@ -78,7 +78,7 @@ namespace ElleTra.Application.Features.Titulos.Queries
                     // mode 1 or 2 are charted.
                     var dados = await repo.DadosGeracaoDistribuida
                                            .Where(x => x.Instalacao!.Equals(t.NumInstalacao)
-                                           && ((x.Compensacao > 0 && (x.Modo == 1 || x.Modo == 2))
+                                           && ((x.Compensacao > 0 && (x.Modo == ModoDadoGeracao.ImportadoAqruivoGD || x.Modo == ModoDadoGeracao.Manual))
                                            && (x.Periodo >= DataInicio && x.Periodo <= DataFim)))
 
                                            .Select(x => new

@@ -48,6 +48,7 @@ internal class AddEditUsuarioHandler(ICacheService cacheService, IMapper mapper,
                 }
             }
             _ = await repo.SaveChangesAsync(cancellationToken);
+            await cacheService.Remove($"get-usuario_{dataUser.Email}");
             return await Response<int>.SuccessAsync(dataUser.Id);
 
         }

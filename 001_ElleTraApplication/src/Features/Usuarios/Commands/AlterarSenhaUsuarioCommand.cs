@@ -45,6 +45,7 @@ internal class AlterarSenhaUsuarioHandler : RepoMapperCacheHandler, IRequestHand
             }
             usuario.SenhaHash = request.HashSenhaNova;
             _ = await repo.SaveChangesAsync(cancellationToken);
+            await cacheService.Remove($"get-usuario_{usuario.Email}");
             return await Response.SuccessAsync("Senha alterada com sucesso");
         }
         catch (Exception ex)

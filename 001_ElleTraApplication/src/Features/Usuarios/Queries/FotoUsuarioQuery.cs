@@ -26,8 +26,8 @@ internal class FotoUsuarioHandler(ICacheService cacheService, IMapper mapper,
 {
     public async Task<IResponse<FileModel>> Handle(FotoUsuarioQuery request, CancellationToken cancellationToken)
     {
-        var fotoUsuario = await cacheService.GetOrSetDataAsync(keyName: $"get-foto-usuario_{request.Id}",
-            getDataAsync: async () => await repo.Usuarios.AsNoTracking()
+        var fotoUsuario = await cacheService.GetOrSetDataAsync(key: $"get-foto-usuario_{request.Id}",
+            dataReceiveFactory: async () => await repo.Usuarios.AsNoTracking()
                 .Where(x => x.Id == request.Id && x.FotoUsuario != null)
                 .Select(x => new FileModel(x.FotoUsuario.Nome, x.FotoUsuario.Bytes))
                 .FirstOrDefaultAsync(cancellationToken),

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 namespace ElleTra.Application.Models.DTOs.Relatorios
 {
-    namespace ElleTra.Application.Models.DTOs.Relatorios
-    {
         public class RelatorioInadinplentesDTO
         {
             /// <summary>
@@ -34,5 +32,4 @@ namespace ElleTra.Application.Models.DTOs.Relatorios
             public List<string> Tamanhos { get; set; }
             public List<string> Titulos { get; set; }
         }
-    }
 }

@@ -6,9 +6,7 @@ using MediatR;
 
 using Microsoft.EntityFrameworkCore;
 
-using ElleTra.Application.Features.Configs.Commands.EditConfig;
 using ElleTra.Application.Interfaces.Context;
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Domain.Entities;
 using ElleTra.Domain.Enums;
 using ElleTra.Shared.Wrapper;

@@ -1,7 +1,6 @@
 using FluentValidation;
 using MediatR;
 using ElleTra.Shared.Wrapper;
-using static ElleTra.Application.Models.DTOs.BoletoImpressaoDto;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Application.Models;
 

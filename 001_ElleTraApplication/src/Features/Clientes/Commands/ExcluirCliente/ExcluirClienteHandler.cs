@@ -6,7 +6,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 
 using ElleTra.Application.Interfaces.Context;
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Domain.Entities;
 using ElleTra.Domain.Enums;
@@ -41,14 +40,14 @@ namespace ElleTra.Application.Features.Clientes.Commands.ExcluirCliente
                 }
                 // valida se o cliente tem contratos ativos
                 var temContrato = await repo.Contratos
-                    .AnyAsync(x => x.ClienteId == request.Id && x.Status == ContratoStatus.EmExecucao);
+                    .AnyAsync(x => x.ClienteId == request.Id && x.Status == EstadoContrato.Ativo);
                 if (temContrato)
                 {
                     return await Response.FailAsync("Cliente possui contratos ativos");
                 }
                 // valida se o cliente tem titulos em aberto
                 var temTitulo = await repo.Titulos
-                    .AnyAsync(x => x.ClienteId == request.Id && (x.Estado == TipoTituloEstado.EmAberto || x.Estado == TipoTituloEstado.Parcial));
+                    .AnyAsync(x => x.ClienteId == request.Id && x.Estado == EstadoTitulo.EmAberto);
                 if (temTitulo)
                 {
                     return await Response.FailAsync("Cliente possui faturas em aberto");

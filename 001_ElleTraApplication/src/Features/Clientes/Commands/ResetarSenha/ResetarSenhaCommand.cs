@@ -8,7 +8,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 
 using ElleTra.Application.Interfaces.Context;
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.Requests;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 
 using ElleTra.Application.Features.Clientes.Queries.GetAddEditCliente;
 using ElleTra.Application.Interfaces.Context;
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models;
 using ElleTra.Domain.Entities;

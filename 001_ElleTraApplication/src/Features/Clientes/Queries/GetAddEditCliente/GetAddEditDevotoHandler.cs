@@ -6,9 +6,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
 
 using ElleTra.Application.Features.Clientes.Commands.AddEditCliente;
-using ElleTra.Application.Features.Contratos.Commands.AddEditContrato;
 using ElleTra.Application.Interfaces.Context;
-using ElleTra.Application.Interfaces.Repositories;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Domain.Entities;
 using ElleTra.Shared.Wrapper;

@@ -6,7 +6,6 @@ using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Application.Models;
-using ElleTra.Application.Features.Clientes.Models;
 using ElleTra.Shared.Wrapper;
 using System;
 using System.Linq;

@@ -1,7 +1,6 @@
 using MediatR;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Application.Models;
-using ElleTra.Application.Features.Clientes.Models;
 using ElleTra.Shared.Wrapper;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using ElleTra.Application.Interfaces.Services;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
-using ElleTra.Application.Models.DTOs.Mensagens;
 using System.Linq;
 
 namespace ElleTra.Application.Features.Clientes.Queries.GetInstalacoesCliente

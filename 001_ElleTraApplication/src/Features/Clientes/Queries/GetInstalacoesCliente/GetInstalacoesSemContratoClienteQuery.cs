@@ -1,7 +1,6 @@
 using MediatR;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Application.Models;
-using ElleTra.Application.Features.Clientes.Models;
 using ElleTra.Shared.Wrapper;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,9 @@
+namespace ElleTra.Application.Models.DTOs;
+
+public enum TipoProspeccao
+{
+    Todos,
+    Grupo,
+    Cliente,
+    Instalacao
+}

@@ -1,0 +1,7 @@
+namespace ElleTra.Application.Models.Requests;
+
+public enum TipoAjusteTroco
+{
+    Aumentar,
+    Diminuir
+}
