@@ -1,6 +1,9 @@
 using AutoMapper;
 using ElleTra.Application.Features;
+using ElleTra.Application.Features.Clientes.Commands.AddEditCliente;
+using ElleTra.Application.Features.Clientes.Commands.AutoCadastro;
 using ElleTra.Application.Features.Clientes.Queries;
+using ElleTra.Application.Features.Clientes.Queries.GetClienteSelecao;
 using ElleTra.Application.Features.Clientes.Queries.GetClientesPaginados;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Entities;
@@ -45,6 +48,21 @@ public class ClienteProfile : Profile
                 if (propsExclusas.Contains(mo.DestinationMember.Name))
                     mo.Ignore();
             });
+
+        CreateMap<Cliente, ClienteSelecaoResult>()
+            .ForMember(d => d.UfSigla, mo => mo.MapFrom(s => s.Municipio.Uf.Sigla))
+            .ForMember(d => d.GrupoDevotoId, mo => mo.MapFrom(s => s.GrupoClienteId))
+            .ForMember(d => d.GrupoDevotoNome, mo => mo.MapFrom(s => s.GrupoCliente.Nome));
+
+        CreateMap<Cliente, AddEditClienteCommand>()
+            .ForMember(d => d.Model, mo => mo.MapFrom(s => s));
+
+        CreateMap<Cliente, AutoCadastroCommand>()
+            .ForMember(d => d.UfId, mo => mo.MapFrom(s => s.Municipio.UfId))
+            .ForMember(d => d.DataNascimento, mo => mo.MapFrom(s => s.DataNascimento.HasValue ? s.DataNascimento.Value.ToDateTime(TimeOnly.MinValue) : (DateTime?)null))
+            .ReverseMap()
+            .ForMember(d => d.DataNascimento, mo => mo.MapFrom(s => s.DataNascimento.HasValue ? DateOnly.FromDateTime(s.DataNascimento.Value) : (DateOnly?)null))
+            .ForMember(d => d.Municipio, mo => mo.Ignore());
 
         // Copies the shared paging fields into the contracts query.
         CreateMap<BasePagedQuery, ClienteContratosPaginadosQuery>();

@@ -43,6 +43,14 @@ namespace ElleTra.Application.Mapping
                 .ForMember(d => d.Injetado,
                             opt =>
                                 opt.MapFrom(s => s.Compensacao));
+
+            CreateMap<DadoGeracaoDistribuidaDto, ItemPropectoCobrancaDto>()
+                .ForMember(d => d.NumeroInstalacao,
+                            opt =>
+                                opt.MapFrom(s => s.Instalacao))
+                .ForMember(d => d.Injetado,
+                            opt =>
+                                opt.MapFrom(s => s.Compensacao));
         }
     }
 }

@@ -10,7 +10,7 @@ public class UsuarioProfile : Profile
 {
     public UsuarioProfile()
     {
-        string[] Ignorar = { "CaixaRecebimento", "CaixaDestinoFechamento", "GrupoUsuario", "FotoUsuario" };
+        string[] Ignorar = { "CaixaRecebimento", "CaixaDestinoFechamento", "GrupoUsuario", "FotoUsuario", "SenhaHash" };
         CreateMap<Usuario, UsuarioDto>()
             .ForMember(d => d.SenhaHash, mo => mo.Ignore())
             .ForMember(d => d.CaixaDestinoFechamentoDescricao, mo => mo.MapFrom(s => s.CaixaDestinoFechamento.Descricao))

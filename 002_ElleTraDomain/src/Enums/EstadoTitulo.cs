@@ -12,5 +12,6 @@ public enum EstadoTitulo
     Rejeitado = 4,
     Importado = 5,
     Cancelado = 6,
-    Outros = 7
+    Outros = 7,
+    Expirado = 8
 }

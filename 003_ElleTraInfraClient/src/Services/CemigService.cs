@@ -2,8 +2,6 @@ using ElleTra.Application.Interfaces.Services;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Enums;
-using ElleTra.Domain.Extensions;
-using ElleTra.Shared.Constants.Application;
 using ElleTra.Shared.Wrapper;
 using ExcelDataReader;
 using ExcelNumberFormat;
@@ -148,7 +146,7 @@ namespace ElleTra.Infra.Client.Services
                             Consumo = Convert.ToDecimal(quantidadeConsumo),
                             Recebimento = Convert.ToDecimal(quantidadeGeracao),
                             SaldoAtual = saldoAtualGeracao,
-                            ModoDadoGeracao = ModoDadoGeracao.PorArquivo, // Tipo para Arquivo de conta
+                            ModoDadoGeracao = ModoDadoGeracao.ImportadoArquivoConta, // Tipo para Arquivo de conta
                         };
 
                         result.Add(dadoGeracao);
@@ -172,6 +170,8 @@ namespace ElleTra.Infra.Client.Services
             var result = new List<DadoGeracaoDistribuidaDto>();
 
             // Obter os dados do Excel e transformar no modelo DadoGeracaoDistribuidaDto
+            // ExcelDataReader asks for code page 1252 even for xlsx, which .NET only has through this provider.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             using (var stream = new MemoryStream(bytes))
             {
                 using (var reader = ExcelReaderFactory.CreateReader(stream))
@@ -183,14 +183,12 @@ namespace ElleTra.Infra.Client.Services
                         // for each sheet, so sheets may order their columns differently.
                         reader.Read();
 
-                        var colunas = new object[reader.FieldCount];
-                        reader.GetValues(colunas);
+                        // ExcelDataReader 3.6 does not implement GetValues, so the cells are read one by one.
+                        var colunas = Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray();
 
                         while (reader.Read())
                         {
-                            var valores = new object[reader.FieldCount];
-
-                            reader.GetValues(valores);
+                            var valores = Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray();
 
                             // Rows that are mostly empty are skipped. With 15 columns, a row is
                             // kept with up to 7 null cells and skipped with 8.
@@ -283,7 +281,7 @@ namespace ElleTra.Infra.Client.Services
                 }
                 else
                 {
-                    dadoGeracao.Quota = Convert.ToDecimal(numberFormat.Format(valores[ColunaQuota], culture, useFormatPrecision: false).Replace('.', ','));
+                    dadoGeracao.Quota = Convert.ToDecimal(numberFormat.Format(valores[ColunaQuota], culture).Replace('.', ','));
                 }
             }
 
@@ -294,48 +292,48 @@ namespace ElleTra.Infra.Client.Services
 
             if (valores[ColunaSaldoAnterior] != null)
             {
-                dadoGeracao.SaldoAnterior = Convert.ToDecimal(numberFormat.Format(valores[ColunaSaldoAnterior], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.SaldoAnterior = Convert.ToDecimal(numberFormat.Format(valores[ColunaSaldoAnterior], culture).Replace('.', ','));
             }
 
             if (valores[ColunaSaldoExpirado] != null)
             {
-                dadoGeracao.SaldoExpirado = Convert.ToDecimal(numberFormat.Format(valores[ColunaSaldoExpirado], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.SaldoExpirado = Convert.ToDecimal(numberFormat.Format(valores[ColunaSaldoExpirado], culture).Replace('.', ','));
             }
 
             if (valores[ColunaConsumo] != null)
             {
-                dadoGeracao.Consumo = Convert.ToDecimal(numberFormat.Format(valores[ColunaConsumo], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.Consumo = Convert.ToDecimal(numberFormat.Format(valores[ColunaConsumo], culture).Replace('.', ','));
             }
 
             if (valores[ColunaGeracao] != null)
             {
-                var valorAux = numberFormat.Format(valores[ColunaGeracao], culture, useFormatPrecision: false);
-                dadoGeracao.Geracao = Convert.ToDecimal(numberFormat.Format(valores[ColunaGeracao], culture, useFormatPrecision: false).Replace('.', ','));
+                var valorAux = numberFormat.Format(valores[ColunaGeracao], culture);
+                dadoGeracao.Geracao = Convert.ToDecimal(numberFormat.Format(valores[ColunaGeracao], culture).Replace('.', ','));
             }
 
             if (valores[ColunaCompensacao] != null)
             {
-                dadoGeracao.Compensacao = Convert.ToDecimal(numberFormat.Format(valores[ColunaCompensacao], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.Compensacao = Convert.ToDecimal(numberFormat.Format(valores[ColunaCompensacao], culture).Replace('.', ','));
             }
 
             if (valores[ColunaTransferido] != null)
             {
-                dadoGeracao.Tranferido = Convert.ToDecimal(numberFormat.Format(valores[ColunaTransferido], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.Tranferido = Convert.ToDecimal(numberFormat.Format(valores[ColunaTransferido], culture).Replace('.', ','));
             }
 
             if (valores[ColunaRecebimento] != null)
             {
-                dadoGeracao.Recebimento = Convert.ToDecimal(numberFormat.Format(valores[ColunaRecebimento], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.Recebimento = Convert.ToDecimal(numberFormat.Format(valores[ColunaRecebimento], culture).Replace('.', ','));
             }
 
             if (valores[ColunaSaldoAtual] != null)
             {
-                dadoGeracao.SaldoAtual = Convert.ToDecimal(numberFormat.Format(valores[ColunaSaldoAtual], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.SaldoAtual = Convert.ToDecimal(numberFormat.Format(valores[ColunaSaldoAtual], culture).Replace('.', ','));
             }
 
             if (valores[ColunaQuantidadeSaldoExpirar] != null)
             {
-                dadoGeracao.QuantidadeSaldoExpirar = Convert.ToDecimal(numberFormat.Format(valores[ColunaQuantidadeSaldoExpirar], culture, useFormatPrecision: false).Replace('.', ','));
+                dadoGeracao.QuantidadeSaldoExpirar = Convert.ToDecimal(numberFormat.Format(valores[ColunaQuantidadeSaldoExpirar], culture).Replace('.', ','));
             }
 
             if (valores[ColunaPeriodoSaldoExpirar] != null)
@@ -354,7 +352,7 @@ namespace ElleTra.Infra.Client.Services
                 }
             }
 
-            dadoGeracao.ModoDadoGeracao = ModoDadoGeracao.PorArquivo;
+            dadoGeracao.ModoDadoGeracao = ModoDadoGeracao.ImportadoAqruivoGD;
 
             return dadoGeracao;
         }

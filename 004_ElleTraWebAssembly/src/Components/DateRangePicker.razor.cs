@@ -138,7 +138,7 @@ public class DateRangePicker : ComponentBase
         StateHasChanged();
     }
 
-    Radzen.Blazor.Rendering.Popup popup = null!;
+    Radzen.Blazor.RadzenPopup popup = null!;
 
     /// <summary>
     /// Periodo is set to today..today here. This overrides any value the parent passed for it.
@@ -201,7 +201,7 @@ public class DateRangePicker : ComponentBase
         }));
         builder.CloseComponent();
         builder.AddMarkupContent(28, "\r\n\r\n");
-        builder.OpenComponent<Radzen.Blazor.Rendering.Popup>(29);
+        builder.OpenComponent<Radzen.Blazor.RadzenPopup>(29);
         // Lazy delays rendering the popup content until it first opens.
         builder.AddComponentParameter(30, "Lazy", true);
         builder.AddComponentParameter(31, "Style", "display:none;position:absolute;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
@@ -270,7 +270,7 @@ public class DateRangePicker : ComponentBase
             popupContent.CloseComponent();
         }));
         // The popup reference is captured here, and ToggleEditMode depends on it.
-        builder.AddComponentReferenceCapture(70, value => popup = (Radzen.Blazor.Rendering.Popup)value);
+        builder.AddComponentReferenceCapture(70, value => popup = (Radzen.Blazor.RadzenPopup)value);
         builder.CloseComponent();
     }
 }

@@ -1,7 +1,5 @@
 using Microsoft.JSInterop;
 using Radzen;
-using ElleTra.Domain.Dto;
-using ElleTra.Domain.Validation;
 using ElleTra.Infra.Client.Services.Notifications;
 
 namespace ElleTra.WebAssembly.Components;

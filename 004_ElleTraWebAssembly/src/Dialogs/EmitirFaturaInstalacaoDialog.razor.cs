@@ -237,7 +237,7 @@ namespace ElleTra.WebAssembly.Dialogs
 
                     // Builds one prospect containing a single item for the selected installation.
                     // The billing portfolio comes from the contract, and the energy values are the
-                    // ones typed by the user. CriacaoLocal and the Forcado mode are sent as
+                    // ones typed by the user. CriacaoLocal and the Manual mode are sent as
                     // constants.
                     var cobrancas = new ProspectoCobrancaDto()
                     {
@@ -253,7 +253,7 @@ namespace ElleTra.WebAssembly.Dialogs
                                 Consumo = consumo,
                                 Injetado = compensado,
                                 CriacaoLocal = true,
-                                Modo = Domain.Enums.ModoDadoGeracao.Forcado
+                                Modo = Domain.Enums.ModoDadoGeracao.Manual
 
                             }
 

@@ -76,7 +76,7 @@ public partial class GerarFaturasDialog
     private RadzenDataGrid<ItemPropectoCobrancaDto> gridDados;
     private ProspectoCobrancaDto? ProspectoCobrancaDto;
     private decimal valorEntrada;
-    private Popup Popup;
+    private RadzenPopup Popup;
     private bool isLoading = false;
     private double progress = 0;
     private TipoProspeccao tipoProspeccao;
@@ -215,7 +215,7 @@ public partial class GerarFaturasDialog
                 allowedExt = allowedExtensions;
             // The extension is lowercased before the check, so ".XLSX" is accepted the same as
             // ".xlsx".
-            if (allowedExt is not null && !allowedExt.Contains(Path.GetExtension(args.File.Name).ToLowerInvariant()))
+            if (allowedExt is not null && !allowedExt.Contains(System.IO.Path.GetExtension(args.File.Name).ToLowerInvariant()))
             {
                 await toast.ShowWarning(
                     $"Tipo de arquivo inválido. Tipos de arquivos permitidos: {string.Join(", ", allowedExtensions)}.");

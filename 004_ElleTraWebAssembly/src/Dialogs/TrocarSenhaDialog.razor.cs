@@ -1,8 +1,8 @@
 namespace ElleTra.WebAssembly.Dialogs;
 
 /// <summary>
-/// A plain class with no members; the dialog's markup carries everything.
+/// No members here; the dialog's markup carries everything.
 /// </summary>
-public class TrocarSenhaDialog
+public partial class TrocarSenhaDialog
 {
 }

@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Radzen;
+using ElleTra.Application.Features.CarteirasCobranca.Commands.RemoveWebhook;
+using ElleTra.Application.Features.CarteirasCobranca.Queries;
 using ElleTra.Application.Models.Responses.PagPix;
 using ElleTra.Infra.Client.Managers.CarteirasCobranca;
 using ElleTra.Infra.Client.Services.Notifications;
@@ -46,6 +48,13 @@ public partial class WebhooksDialog : ComponentBase
         try
         {
             loadingDialog.Open($"Carregando webhooks...");
+            var response = await carteiraManager.GetWebhooksAsync(new GetWebhooksQuery { CarteiraCobrancaId = CarteiraCobrancaId });
+            if (!response.Succeeded)
+            {
+                await toast.ShowWarning(response.Messages);
+                return;
+            }
+            Webhooks = response.Data?.webhooks ?? Enumerable.Empty<WebhookListItemResponse>();
             StateHasChanged();
         }
         catch (Exception e)
@@ -66,6 +75,13 @@ public partial class WebhooksDialog : ComponentBase
         try
         {
             loadingDialog.Open($"Removendo webhook...");
+            var response = await carteiraManager.RemoveWebhookAsync(new RemoveWebhookCommand { CarteiraCobrancaId = CarteiraCobrancaId, Chave = item.chave });
+            if (!response.Succeeded)
+            {
+                await toast.ShowWarning(response.Messages);
+                return;
+            }
+            await toast.ShowSuccess(response.Messages.FirstOrDefault() ?? "Webhook removido com sucesso.");
 
             await CarregarWebhooks();
         }

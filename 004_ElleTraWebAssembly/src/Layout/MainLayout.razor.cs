@@ -12,7 +12,6 @@ using ElleTra.Application.Models;
 using ElleTra.Infra.Client.Authentication;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
-using ElleTra.Infra.Constantes;
 using ElleTra.WebAssembly.Dialogs;
 using ElleTra.WebAssembly.Pages.Auth;
 
@@ -236,7 +235,7 @@ namespace ElleTra.WebAssembly.Layout
                 await LogOut();
             else if (e.Value.Equals(UiConfigs.ProfileLinks.TrocarSenha))
             {
-
+                await radzenDialog.OpenAsync<TrocarSenhaDialog>("Trocar Senha", null, UiConfigs.DialogOptions);
             }
         }
 

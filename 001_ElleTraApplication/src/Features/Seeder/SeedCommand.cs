@@ -10,8 +10,8 @@ namespace ElleTra.Application.Features.Seeder
 {
     /// <summary>
     /// Fills an empty database at start-up: a user group holding every permission, the
-    /// administrator given here, one Config row, and the 27 UFs with their capitals and one CEP per
-    /// capital. Each part is written only while its tables are empty.
+    /// administrator given here, one Config row with a placeholder logo, and the 27 UFs with their
+    /// capitals and one CEP per capital. Each part is written only while its tables are empty.
     /// </summary>
     public class SeedCommand : IRequest<IResponse>
     {
@@ -75,7 +75,13 @@ namespace ElleTra.Application.Features.Seeder
 
             if (!await repo.Configs.AnyAsync(cancellationToken))
             {
-                repo.Configs.Add(new Config { ModoTexto = ModoTexto.Normal, PermitirAutoCadastroCliente = false });
+                // The logo is a blank 1x1 PNG placeholder, which the delinquency report requires.
+                repo.Configs.Add(new Config
+                {
+                    ModoTexto = ModoTexto.Normal,
+                    PermitirAutoCadastroCliente = false,
+                    LogoEmpresa = new Arquivo { Nome = "logo.png", Bytes = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4//8/AAX+Av4N70a4AAAAAElFTkSuQmCC") }
+                });
             }
 
             if (!await repo.Ufs.AnyAsync(cancellationToken))

@@ -2,7 +2,6 @@ using SmartFormat;
 using ElleTra.Application.Features.Bancos.Commands;
 using ElleTra.Application.Features.Bancos.Queries;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Infra.Client.Extentions;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.Infra.Shared.Routes;

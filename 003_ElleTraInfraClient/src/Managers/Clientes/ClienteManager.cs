@@ -3,7 +3,6 @@ using ElleTra.Application.Features.Clientes.Commands.AddEditCliente;
 using ElleTra.Application.Features.Clientes.Queries.GetClientesPaginados;
 using ElleTra.Application.Features.Clientes.Queries.GetClienteSelecao;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Infra.Client.Extentions;
 using ElleTra.Infra.Shared.Routes;
 using ElleTra.Shared.Wrapper;
 using ElleTra.Application.Models;

@@ -1,6 +1,6 @@
+using SmartFormat;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Infra.Client.Extentions;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.Infra.Shared.Routes;
@@ -9,7 +9,7 @@ using ElleTra.Shared.Wrapper;
 namespace ElleTra.Infra.Client.Managers.Consorcios
 {
     /// <summary>
-    /// Typed client for consortia: paged list, full list and save.
+    /// Typed client for consortia: paged list, full list, save and delete.
     /// </summary>
     public class ConsorcioManager : HttpClientBaseManager, IConsorcioManager
     {
@@ -33,6 +33,11 @@ namespace ElleTra.Infra.Client.Managers.Consorcios
         {
             // The returned int is the id of the saved consortium.
             return await PostResponseAsync<int>(ConsorcioRoutes.Salvar, model);
+        }
+
+        public async Task<IResponse> ExcluirAsync(int id)
+        {
+            return await DeleteResponseAsync(ConsorcioRoutes.Excluir.FormatSmart(new { id }));
         }
     }
 }

@@ -3,7 +3,6 @@ using ElleTra.Application.Features;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Application.Models.Requests;
-using ElleTra.Infra.Client.Extentions;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.Infra.Shared.Routes;

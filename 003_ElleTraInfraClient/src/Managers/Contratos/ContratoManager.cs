@@ -1,8 +1,6 @@
 using SmartFormat;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Models.Responses.CobrancaSimples;
-using ElleTra.Infra.Client.Extentions;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.Infra.Shared.Routes;

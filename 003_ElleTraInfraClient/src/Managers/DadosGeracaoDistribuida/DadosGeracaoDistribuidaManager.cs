@@ -2,7 +2,6 @@ using ElleTra.Application.Features;
 using ElleTra.Application.Features.Instalacoes.Queries;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Models.General;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.Infra.Shared.Routes;

@@ -11,7 +11,7 @@ using System.Net.Http.Json;
 namespace ElleTra.Infra.Client.Managers.GruposClientes
 {
     /// <summary>
-    /// Client wrapper for customer group endpoints; unlike user groups it has no delete call.
+    /// Client wrapper for customer group endpoints.
     /// </summary>
     public class GrupoClienteManager : HttpClientBaseManager, IGrupoClienteManager
     {
@@ -45,6 +45,11 @@ namespace ElleTra.Infra.Client.Managers.GruposClientes
         {
             // One save route handles create and update and returns the saved id.
             return await PostResponseAsync<int>(GruposClientesRoutes.Save, model);
+        }
+
+        public async Task<IResponse> ExcluirAsync(int id)
+        {
+            return await DeleteResponseAsync(GruposClientesRoutes.Excluir.FormatSmart(new { id }));
         }
 
         #endregion Métodos Públicos

@@ -5,7 +5,6 @@ using ElleTra.Application.Features.Instalacoes.Commands;
 using ElleTra.Application.Features.Instalacoes.Queries;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Models.Filters;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.Infra.Shared.Routes;

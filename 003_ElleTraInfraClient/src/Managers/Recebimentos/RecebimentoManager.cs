@@ -1,9 +1,7 @@
 using ElleTra.Application.Features;
 using ElleTra.Application.Features.Instalacoes.Queries;
-using ElleTra.Application.Interfaces;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Models.General;
 using ElleTra.Application.Models.Requests;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;

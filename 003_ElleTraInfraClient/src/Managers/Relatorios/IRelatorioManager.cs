@@ -10,9 +10,6 @@ namespace ElleTra.Infra.Client.Managers.Relatorios;
 /// </summary>
 public interface IRelatorioManager : IManager
 {
-    /// <summary>
-    /// The DTO type name is spelled as declared and must stay in sync.
-    /// </summary>
-    Task<IResponse<ElleTra.Application.Models.DTOs.Relatorios.ElleTra.Application.Models.DTOs.Relatorios.RelatorioInadinplentesDTO>> GerarRelatorioInadimplentesAsync(
+    Task<IResponse<RelatorioInadinplentesDTO>> GerarRelatorioInadimplentesAsync(
         RelatorioInadimplentesQuery query);
 }

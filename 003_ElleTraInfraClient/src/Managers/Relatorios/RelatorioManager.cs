@@ -1,5 +1,4 @@
 using ElleTra.Application.Features.Relatorios.Queries;
-using ElleTra.Application.Interfaces;
 using ElleTra.Application.Models.DTOs.Relatorios;
 using ElleTra.Infra.Client.Managers.Authentication;
 using ElleTra.Infra.Client.Services.Notifications;

@@ -39,6 +39,11 @@ namespace ElleTra.Infra.Client.Managers.TiposInstalacao
             return await PostResponseAsync(TipoInstalacaoRoutes.Salvar,model);
         }
 
+        public async Task<IResponse> ExcluirAsync(int id)
+        {
+            return await DeleteResponseAsync(TipoInstalacaoRoutes.Excluir.FormatSmart(new { id }));
+        }
+
         public async Task<IResponse<ListaPaginada<TipoInstalacaoDto>>> TiposInstalacaoPaginadasAsync(TiposInstalacaoPaginadosQuery request)
         {
             return await PostResponseAsync<ListaPaginada<TipoInstalacaoDto>>(TipoInstalacaoRoutes.ObterPaginados, request);

@@ -62,5 +62,10 @@ namespace ElleTra.Infra.Client.Managers.Usuarios
         {
             return await PostResponseAsync(UsuarioRoutes.VerificarSenha, request);
         }
+
+        public async Task<IResponse> AlterarSenhaAsync(AlterarSenhaUsuarioCommand request)
+        {
+            return await PostResponseAsync(UsuarioRoutes.AlterarSenha, request);
+        }
     }
 }

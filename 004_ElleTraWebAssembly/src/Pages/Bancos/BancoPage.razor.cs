@@ -162,7 +162,13 @@ public class BancoPage : ComponentBase
             __builder.AddAttribute(20, "ChildContent", (RenderFragment)((__builder2) => {
                 // This numeric field writes back to Banco.Id, so an edited value changes which
                 // bank SaveAsync receives.
-                __Blazor.ElleTra.WebAssembly.Pages.Bancos.BancoPage.TypeInference.CreateRadzenNumeric_0<int>(__builder2, 21, 22, false, 23, true, 24, Banco.Id, 25, EventCallback.Factory.Create<int>(this, EventCallback.Factory.CreateInferred(this, __value => Banco.Id = __value, Banco.Id)), 26, () => Banco.Id);
+                __builder2.OpenComponent<Radzen.Blazor.RadzenNumeric<int>>(21);
+                __builder2.AddComponentParameter(22, "ShowUpDown", false);
+                __builder2.AddComponentParameter(23, "ReadOnly", true);
+                __builder2.AddComponentParameter(24, "Value", Banco.Id);
+                __builder2.AddComponentParameter(25, "ValueChanged", EventCallback.Factory.Create<int>(this, EventCallback.Factory.CreateInferred(this, __value => Banco.Id = __value, Banco.Id)));
+                __builder2.AddComponentParameter(26, "ValueExpression", (System.Linq.Expressions.Expression<Func<int>>)(() => Banco.Id));
+                __builder2.CloseComponent();
             }));
             __builder.CloseComponent();
             __builder.AddMarkupContent(27, "\r\n                    ");
@@ -230,7 +236,12 @@ public class BancoPage : ComponentBase
             __builder.AddComponentParameter(67, "Variant", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Variant>(variant));
             __builder.AddAttribute(68, "ChildContent", (RenderFragment)((__builder2) => {
                 // Codigo is bound as an int, so any leading zeros typed by the user are not kept.
-                __Blazor.ElleTra.WebAssembly.Pages.Bancos.BancoPage.TypeInference.CreateRadzenNumeric_1<int>(__builder2, 69, 70, false, 71, Banco.Codigo, 72, EventCallback.Factory.Create<int>(this, EventCallback.Factory.CreateInferred(this, __value => Banco.Codigo = __value, Banco.Codigo)), 73, () => Banco.Codigo);
+                __builder2.OpenComponent<Radzen.Blazor.RadzenNumeric<int>>(69);
+                __builder2.AddComponentParameter(70, "ShowUpDown", false);
+                __builder2.AddComponentParameter(71, "Value", Banco.Codigo);
+                __builder2.AddComponentParameter(72, "ValueChanged", EventCallback.Factory.Create<int>(this, EventCallback.Factory.CreateInferred(this, __value => Banco.Codigo = __value, Banco.Codigo)));
+                __builder2.AddComponentParameter(73, "ValueExpression", (System.Linq.Expressions.Expression<Func<int>>)(() => Banco.Codigo));
+                __builder2.CloseComponent();
             }));
             __builder.CloseComponent();
             __builder.CloseElement();

@@ -149,7 +149,7 @@ namespace ElleTra.WebAssembly.Pages.Bancos
         private FilterMode modoFiltro;
         private LogicalFilterOperator logicalFilterOperatorsSelected;
         private RadzenButton btnConfigs;
-        private Popup configPopup;
+        private RadzenPopup configPopup;
 
         /// <summary>
         /// Opens or closes the options popup anchored at the settings button. It depends on both
@@ -377,11 +377,11 @@ namespace ElleTra.WebAssembly.Pages.Bancos
 
                 // Lazy with display:none keeps the options panel hidden and unrendered until it is
                 // first toggled.
-                stackBuilder.OpenComponent<Popup>(75);
+                stackBuilder.OpenComponent<RadzenPopup>(75);
                 stackBuilder.AddComponentParameter(76, "Lazy", true);
                 stackBuilder.AddComponentParameter(77, "Style", "display:none;position:absolute;height:300px;width:600px;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
                 stackBuilder.AddAttribute(78, "ChildContent", (RenderFragment)RenderConfigPopup);
-                stackBuilder.AddComponentReferenceCapture(142, value => configPopup = (Popup)value);
+                stackBuilder.AddComponentReferenceCapture(142, value => configPopup = (RadzenPopup)value);
                 stackBuilder.CloseComponent();
             }));
             builder.CloseComponent();

@@ -65,7 +65,7 @@ public partial class CaixasPage
     private async Task AdicionarConta()
     {
         object result = await radzenDialog.OpenAsync<ContaPage>("Novo Caixa",
-            new Dictionary<string, object> { { "ContaId", 0 }, { "TipoNova", TipoConta.Caixa } },
+            new Dictionary<string, object> { { "ContaId", 0 }, { "TipoNova", TipoConta.CaixaLocal } },
             UiConfigs.DialogOptions);
         // The dialog returns true when the list should be refreshed; closing it in any other way
         // leaves result null or non-bool and skips the reload.
@@ -236,7 +236,7 @@ public partial class CaixasPage
     LogicalFilterOperator logicalFilterOperatorsSelected;
 
     RadzenButton btnConfigs;
-    Radzen.Blazor.Rendering.Popup popConfigs;
+    Radzen.Blazor.RadzenPopup popConfigs;
 
     async Task ToggleCongifs()
     {

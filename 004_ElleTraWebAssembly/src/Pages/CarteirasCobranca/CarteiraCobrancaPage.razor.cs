@@ -1,5 +1,4 @@
 using ElleTra.Application.Features.CarteirasCobranca.Commands;
-using ElleTra.Application.Features.Contas.Queries.GetContaById;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Enums;
 using ElleTra.Infra.Client.Managers.Bancos;
@@ -77,7 +76,7 @@ public partial class CarteiraCobrancaPage : ComponentBase
             {
                 return OpcoesTitulos.EspeciesBradesco.Select(x => new ItemEspecie { Codigo = x.Key, Descricao = x.Value }).ToList();
             }
-            else if (CarteiraCobranca.TipoCobranca == TipoCobranca.SicoobBoleto)
+            else if (CarteiraCobranca.TipoCobranca == TipoCobranca.SicoobApiBoleto)
             {
                 return OpcoesTitulos.EspeciesSicoob.Select(x => new ItemEspecie { Codigo = x.Key, Descricao = x.Value }).ToList();
             }
@@ -153,7 +152,7 @@ public partial class CarteiraCobrancaPage : ComponentBase
                 // Defaults for a new wallet: Sicoob bank slip with species "DM", which appears
                 // among the Sicoob species options.
                 CarteiraCobranca = new CarteiraCobrancaDto();
-                CarteiraCobranca.TipoCobranca = TipoCobranca.SicoobBoleto;
+                CarteiraCobranca.TipoCobranca = TipoCobranca.SicoobApiBoleto;
                 CarteiraCobranca.EspecieTitulo = "DM";
             }
         }
@@ -505,7 +504,7 @@ public partial class CarteiraCobrancaPage : ComponentBase
 
             return this.CarteiraCobranca.TipoCobranca switch
             {
-                TipoCobranca.SicoobBoleto => true,
+                TipoCobranca.SicoobApiBoleto => true,
                 TipoCobranca.SicoobPix => true,
                 TipoCobranca.EfiPix => true,
                 _ => false

@@ -9,12 +9,9 @@ using Radzen.Blazor;
 using Radzen.Blazor.Rendering;
 using ElleTra.Application.Features.CarteirasCobranca.Queries;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Responses.CarteirasCobranca;
 using ElleTra.Infra.Client.Managers.CarteirasCobranca;
 using ElleTra.Infra.Client.Services.Notifications;
-using ElleTra.Shared.Constants.Application;
 using ElleTra.Shared.Wrapper;
-using ElleTra.WebAssembly.Client.Services.MultiTenant;
 using ElleTra.WebAssembly.Dialogs;
 using ElleTra.WebAssembly.Extensions;
 using ElleTra.WebAssembly.Pages.CarteirasCobranca;
@@ -23,7 +20,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static ElleTra.Shared.Constants.Storage.LocalStorageKeys;
 
 namespace ElleTra.WebAssembly.Pages.CarteirasCobranca
 {
@@ -48,7 +44,7 @@ namespace ElleTra.WebAssembly.Pages.CarteirasCobranca
 
         IList<CarteiraCobrancaDto>? carteirasSelecionadas;
         List<CarteiraCobrancaDto>? lista;
-        Popup configsPopup = null!;
+        RadzenPopup configsPopup = null!;
 
 
         DataGridSettings? DataGridSettings

@@ -729,17 +729,16 @@ namespace ElleTra.WebAssembly.Pages.Clientes
         IEnumerable<EstadoTitulo> estadosTitulo;
 
         /// <summary>
-        /// Maps each invoice state to a badge colour. Finalizado and any unlisted state get Danger.
+        /// Maps each invoice state to a badge colour. Cancelado and any unlisted state get Danger.
         /// </summary>
         BadgeStyle GetBadgeStyle(EstadoTitulo estado)
         {
             return estado switch
             {
-                EstadoTitulo.Novo => BadgeStyle.Primary,
-                EstadoTitulo.EnviadoSicoob => BadgeStyle.Light,
+                EstadoTitulo.Criado => BadgeStyle.Primary,
+                EstadoTitulo.EmAberto => BadgeStyle.Light,
                 EstadoTitulo.Liquidado => BadgeStyle.Success,
-                EstadoTitulo.Registrado => BadgeStyle.Dark,
-                EstadoTitulo.Finalizado => BadgeStyle.Danger,
+                EstadoTitulo.Cancelado => BadgeStyle.Danger,
                 _ => BadgeStyle.Danger
             };
         }
@@ -790,11 +789,11 @@ namespace ElleTra.WebAssembly.Pages.Clientes
             }
             else
             {
-                // A true filter keeps invoices in the EnviadoSicoob state whose due date is before
+                // A true filter keeps invoices in the EmAberto state whose due date is before
                 // today. A false filter keeps every other invoice, because it negates the same
                 // condition. The date call sits inside the expression text, so it is evaluated
                 // wherever the expression is parsed.
-                var valor = filtroVencido.Value ? $"Estado == {(int)EstadoTitulo.EnviadoSicoob} && DataVencimento < DateOnly.FromDateTime(DateTime.Now)" : $"!(Estado == {(int)EstadoTitulo.EnviadoSicoob} && DataVencimento < DateOnly.FromDateTime(DateTime.Now))";
+                var valor = filtroVencido.Value ? $"Estado == {(int)EstadoTitulo.EmAberto} && DataVencimento < DateOnly.FromDateTime(DateTime.Now)" : $"!(Estado == {(int)EstadoTitulo.EmAberto} && DataVencimento < DateOnly.FromDateTime(DateTime.Now))";
                 await column.SetCustomFilterExpressionAsync(valor);
             }
 
@@ -829,17 +828,17 @@ namespace ElleTra.WebAssembly.Pages.Clientes
             var items = new List<ContextMenuItem>();
             // Each item is added only when its own condition holds, so its Disabled flag is always
             // false when it is shown.
-            if (args.Data.Estado == EstadoTitulo.EnviadoSicoob)
+            if (args.Data.Estado == EstadoTitulo.EmAberto)
             {
-                items.Add(new ContextMenuItem { Text = "Imprimir", Value = 1, Disabled = args.Data.Estado != EstadoTitulo.EnviadoSicoob });
-                items.Add(new ContextMenuItem { Text = "Baixar", Value = 2, Disabled = args.Data.Estado != EstadoTitulo.EnviadoSicoob });
+                items.Add(new ContextMenuItem { Text = "Imprimir", Value = 1, Disabled = args.Data.Estado != EstadoTitulo.EmAberto });
+                items.Add(new ContextMenuItem { Text = "Baixar", Value = 2, Disabled = args.Data.Estado != EstadoTitulo.EmAberto });
             }
             if (!ImpedirAlterarVencimento)
                 items.Add(new ContextMenuItem { Text = "Alterar Vencimento", Value = 5, Disabled = ImpedirAlterarVencimento });
             if (args.Data.Importado)
                 items.Add(new ContextMenuItem { Text = "Atribuir a um Contrato", Value = 4, Disabled = !args.Data.Importado });
-            // Bank query is offered for every state except Novo and Finalizado.
-            if (args.Data.Estado != EstadoTitulo.Novo && args.Data.Estado != EstadoTitulo.Finalizado)
+            // Bank query is offered for every state except Criado and Cancelado.
+            if (args.Data.Estado != EstadoTitulo.Criado && args.Data.Estado != EstadoTitulo.Cancelado)
                 items.Add(new ContextMenuItem { Text = "Consultar Sicoob", Value = 3 });
 
             // The menu values map to actions: 1 print, 2 write off, 3 bank query, 4 assign to
@@ -1068,7 +1067,7 @@ namespace ElleTra.WebAssembly.Pages.Clientes
         }
 
         /// <summary>
-        /// Changing the due date needs exactly one invoice in the EnviadoSicoob state that is not
+        /// Changing the due date needs exactly one invoice in the EmAberto state that is not
         /// overdue, and a user with the CarteirasCobranca.AlterarVencimento permission. Any other
         /// case returns true, which blocks the change.
         /// </summary>
@@ -1078,7 +1077,7 @@ namespace ElleTra.WebAssembly.Pages.Clientes
             {
                 if (titulosSelecionados == null || titulosSelecionados.Count != 1)
                     return true;
-                if (titulosSelecionados.FirstOrDefault().Estado != EstadoTitulo.EnviadoSicoob)
+                if (titulosSelecionados.FirstOrDefault().Estado != EstadoTitulo.EmAberto)
                     return true;
                 if (titulosSelecionados.FirstOrDefault().Vencido)
                     return true;
@@ -1642,7 +1641,7 @@ namespace ElleTra.WebAssembly.Pages.Clientes
                 colunas.AddAttribute(28, "Title", "Valores");
                 colunas.AddAttribute(29, "Template", (RenderFragment<ContratoDto>)(c => item =>
                 {
-                    if (c.TipoContrato == TipoContrato.Venda)
+                    if (c.TipoContrato == TipoContrato.Instalacao)
                     {
                         item.OpenComponent<RadzenBadge>(0);
                         item.AddAttribute(1, "BadgeStyle", BadgeStyle.Info);
@@ -1666,7 +1665,7 @@ namespace ElleTra.WebAssembly.Pages.Clientes
                         }));
                         item.CloseComponent();
                     }
-                    if (c.TipoContrato == TipoContrato.Assinatura)
+                    if (c.TipoContrato == TipoContrato.CompensacaoEnergetica)
                     {
                         item.OpenComponent<RadzenBadge>(10);
                         item.AddAttribute(11, "BadgeStyle", BadgeStyle.Info);

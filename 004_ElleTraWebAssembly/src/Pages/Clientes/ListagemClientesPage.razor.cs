@@ -7,13 +7,10 @@ using Radzen.Blazor.Rendering;
 using ElleTra.Application.Features.Clientes.Queries.GetClientesPaginados;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Domain.Entities.Titulos;
 using ElleTra.Infra.Client.Managers.Clientes;
-using ElleTra.Infra.Client.Managers.Conexoes;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.WebAssembly.Dialogs;
 using ElleTra.WebAssembly.Extensions;
-using ElleTra.WebAssembly.Pages.Atendimento;
 
 namespace ElleTra.WebAssembly.Pages.Clientes;
 [Route("/")]
@@ -321,7 +318,7 @@ public partial class ListagemClientesPage
     }
 
     RadzenButton btnConfig; // Your Button component
-    Popup configPopup;
+    RadzenPopup configPopup;
 
     void ToggleConfigs()
     {

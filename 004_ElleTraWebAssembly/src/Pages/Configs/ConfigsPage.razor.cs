@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Radzen;
 using ElleTra.Infra.Client.Services.Notifications;
-using ElleTra.Shared.Resources;
 
 namespace ElleTra.WebAssembly.Pages.Configs;
 

@@ -56,7 +56,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
         private List<ConsorcioDto>? lista;
 
         private RadzenButton btnOptions = default!;
-        private Radzen.Blazor.Rendering.Popup popOptions = default!;
+        private Radzen.Blazor.RadzenPopup popOptions = default!;
 
         #region Atributos
 

@@ -71,10 +71,10 @@ public partial class ContaPage : ComponentBase
         }
         else
         {
-            // New records start with Aberto false when the type is CaixaFisico; bank-account
+            // New records start with Aberto false when the type is CaixaLocal; bank-account
             // records keep whatever ContaDto sets by default.
             Conta = new ContaDto { Tipo = TipoNova };
-            if (TipoNova == TipoConta.CaixaFisico)
+            if (TipoNova == TipoConta.CaixaLocal)
             {
                 Conta.Aberto = false;
             }
@@ -150,7 +150,7 @@ public partial class ContaPage : ComponentBase
 
             // The bank fields are checked in order and only the first missing one is reported, so
             // several saves may be needed to fix all of them.
-            if (Conta.Tipo == TipoConta.ContaBancaria)
+            if (Conta.Tipo == TipoConta.Banco)
             {
                 if (string.IsNullOrEmpty(Conta.Agencia))
                 {

@@ -25,7 +25,7 @@ public class ContasPage : ComponentBase
     private bool esconderOpcoes = true;
     private DataGridSettings _settings;
     private RadzenButton btnConfigs;
-    private Popup popConfigs;
+    private RadzenPopup popConfigs;
     private RadzenDataGrid<ContaDto> grid;
 
     [Inject] public ILocalStorageService storage { get; set; }
@@ -154,13 +154,13 @@ public class ContasPage : ComponentBase
     }
 
     /// <summary>
-    /// Opens the dialog with ContaId 0 and type Principal. The grid is reloaded only when the
+    /// Opens the dialog with ContaId 0 and type Banco. The grid is reloaded only when the
     /// dialog closes with the bool true. A null result or any other value leaves the grid as it is.
     /// </summary>
     private async Task AdicionarConta()
     {
-        var dialog = await radzenDialog.OpenAsync<Components.Contas.ContaPage>("Novo Conta",
-                                                       new Dictionary<string, object>() { { nameof(Components.Contas.ContaPage.ContaId), 0 }, { nameof(Components.Contas.ContaPage.TipoNova), ElleTra.Domain.Enums.TipoConta.Principal } }, UiConfigs.DialogOptions);
+        var dialog = await radzenDialog.OpenAsync<ContaPage>("Novo Conta",
+                                                       new Dictionary<string, object>() { { nameof(ContaPage.ContaId), 0 }, { nameof(ContaPage.TipoNova), ElleTra.Domain.Enums.TipoConta.Banco } }, UiConfigs.DialogOptions);
 
         if (dialog is bool)
         {
@@ -179,8 +179,8 @@ public class ContasPage : ComponentBase
     {
         if (ContasSelecionados != null && ContasSelecionados[0] != null)
         {
-            var dialog = await radzenDialog.OpenAsync<Components.Contas.ContaPage>("Editar Conta",
-                                                       new Dictionary<string, object>() { { nameof(Components.Contas.ContaPage.ContaId), ContasSelecionados[0].Id } }, UiConfigs.DialogOptions);
+            var dialog = await radzenDialog.OpenAsync<ContaPage>("Editar Conta",
+                                                       new Dictionary<string, object>() { { nameof(ContaPage.ContaId), ContasSelecionados[0].Id } }, UiConfigs.DialogOptions);
 
             // The grid is reloaded only for a true bool result, so cancelling or closing the
             // dialog does not refetch the data.
@@ -311,7 +311,7 @@ public class ContasPage : ComponentBase
                 stack.CloseComponent();
                 stack.AddMarkupContent(66, "\r\n            ");
 
-                stack.OpenComponent<Popup>(67);
+                stack.OpenComponent<RadzenPopup>(67);
                 // The popup is lazy, so its content is not rendered until it is opened.
                 stack.AddComponentParameter(68, "Lazy", true);
                 stack.AddComponentParameter(69, "Style", "display:none;position:absolute;height:300px;width:600px;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
@@ -433,7 +433,7 @@ public class ContasPage : ComponentBase
                     popup.CloseComponent();
                 }));
                 // The popup reference is captured so ToogleConfigs can toggle it.
-                stack.AddComponentReferenceCapture(137, value => popConfigs = (Popup)value);
+                stack.AddComponentReferenceCapture(137, value => popConfigs = (RadzenPopup)value);
                 stack.CloseComponent();
             }));
             header.CloseComponent();

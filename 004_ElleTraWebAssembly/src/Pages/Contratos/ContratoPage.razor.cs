@@ -73,7 +73,7 @@ public partial class ContratoPage
             Contrato = new ContratoDto();
             Contrato.DataInicio = DateOnly.FromDateTime(DateTime.Now);
             Contrato.DataFim = Contrato.DataInicio.AddYears(1);
-            Contrato.TipoContrato = TipoContrato.CompensacaoEnergia;
+            Contrato.TipoContrato = TipoContrato.CompensacaoEnergetica;
             Contrato.ClienteId = ClienteId;
         }
         else
@@ -174,7 +174,7 @@ public partial class ContratoPage
                 return;
             }
 
-            if(Contrato.TipoContrato == TipoContrato.CompensacaoEnergia)
+            if(Contrato.TipoContrato == TipoContrato.CompensacaoEnergetica)
             {
                 if (Contrato.ConsorcioId < 1)
                 {

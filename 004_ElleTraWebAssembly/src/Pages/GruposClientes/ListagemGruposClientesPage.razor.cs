@@ -40,7 +40,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
 
         List<GrupoClienteDto> lista;
         RadzenButton? btnConfigs;
-        Radzen.Blazor.Rendering.Popup? popConfigs;
+        Radzen.Blazor.RadzenPopup? popConfigs;
         private int itensPagina = 20;
         bool configsOpen;
         int Count = 0;
@@ -351,7 +351,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                             botoes.AddComponentReferenceCapture(53, referencia => btnConfigs = (RadzenButton)referencia);
                             botoes.CloseComponent();
 
-                            botoes.OpenComponent<Radzen.Blazor.Rendering.Popup>(55);
+                            botoes.OpenComponent<Radzen.Blazor.RadzenPopup>(55);
                             // Lazy defers rendering the popup content until it is opened. By then
                             // the grid reference read by the select bar below has been captured.
                             botoes.AddAttribute(56, "Lazy", true);
@@ -406,7 +406,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                                 }));
                                 popup.CloseComponent();
                             }));
-                            botoes.AddComponentReferenceCapture(89, referencia => popConfigs = (Radzen.Blazor.Rendering.Popup)referencia);
+                            botoes.AddComponentReferenceCapture(89, referencia => popConfigs = (Radzen.Blazor.RadzenPopup)referencia);
                             botoes.CloseComponent();
                         }));
                         cabecalho.CloseComponent();

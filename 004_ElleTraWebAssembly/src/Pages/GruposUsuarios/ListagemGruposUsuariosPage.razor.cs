@@ -11,16 +11,9 @@ using Radzen.Blazor.Rendering;
 using ElleTra.Application.Features;
 using ElleTra.Application.Models;
 using ElleTra.Application.Models.DTOs;
-using ElleTra.Application.Permissions;
 using ElleTra.Infra.Client.Managers;
-using static ElleTra.Shared.Managers.UserManager;
 using ElleTra.Shared.Wrapper;
 using ElleTra.WebAssembly.Extensions;
-using ElleTra.WebAssembly.Extensions.Authentication;
-using ElleTra.WebAssembly.Models;
-using ElleTra.WebAssembly.Pages.Processos;
-using ElleTra.WebAssembly.Services;
-using ElleTra.WebAssembly.Shared;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,10 +21,7 @@ using System.Linq.Expressions;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using System.Timers;
-using Color = Radzen.Color;
-using Size = Radzen.Size;
 using ElleTra.Infra.Client.Managers.GruposUsuarios;
-using ElleTra.WebAssembly.Pages.UsersRoles;
 using System.Text.Json;
 using ElleTra.Domain.Entities;
 using ElleTra.WebAssembly.Dialogs;
@@ -65,7 +55,7 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
 
         List<GrupoUsuarioDto> lista = new();
         RadzenButton btnOptions = default!;
-        Popup popupOptions = default!;
+        RadzenPopup popupOptions = default!;
 
         private int itensPagina = 20;
         private DataGridSettings dataGridSettings;
@@ -396,13 +386,13 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
                 stackBuilder.AddComponentReferenceCapture(53, value => btnOptions = (RadzenButton)value);
                 stackBuilder.CloseComponent();
 
-                stackBuilder.OpenComponent<Popup>(55);
+                stackBuilder.OpenComponent<RadzenPopup>(55);
                 // Lazy defers rendering the popup content until it is opened. That content reads
                 // grid.LogicalFilterOperator.
                 stackBuilder.AddAttribute(56, "Lazy", true);
                 stackBuilder.AddAttribute(57, "Style", "display:none;position:absolute;height:300px;width:600px;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
                 stackBuilder.AddAttribute(58, "ChildContent", (RenderFragment)BuildOptionsPopup);
-                stackBuilder.AddComponentReferenceCapture(89, value => popupOptions = (Popup)value);
+                stackBuilder.AddComponentReferenceCapture(89, value => popupOptions = (RadzenPopup)value);
                 stackBuilder.CloseComponent();
             }));
             builder.CloseComponent();

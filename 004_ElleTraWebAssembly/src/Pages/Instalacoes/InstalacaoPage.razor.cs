@@ -13,10 +13,7 @@ using ElleTra.Infra.Client.Managers.Instalacoes;
 using ElleTra.Infra.Client.Managers.Localizacao;
 using ElleTra.Infra.Client.Managers.TiposInstalacao;
 using ElleTra.Infra.Client.Services.Notifications;
-using ElleTra.Shared.Enums;
-using ElleTra.Shared.Requests;
 using ElleTra.WebAssembly.Dialogs;
-using static ElleTra.Shared.Statics.StaticPaths;
 
 namespace ElleTra.WebAssembly.Pages.Instalacoes
 {
@@ -28,7 +25,7 @@ namespace ElleTra.WebAssembly.Pages.Instalacoes
         Variant buttonVariant;
         Predicate<int> MostrarId = id => id > 0;
 
-        Popup popupConsumidoras;
+        RadzenPopup popupConsumidoras;
 
         [Inject]
         public ILocalizacaoManager locManager { get; set; }

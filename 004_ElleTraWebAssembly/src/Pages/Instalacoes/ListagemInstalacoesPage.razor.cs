@@ -51,7 +51,7 @@ namespace ElleTra.WebAssembly.Pages.Instalacoes
         #region Grid settings
 
         RadzenButton btnOptions;
-        Radzen.Blazor.Rendering.Popup popOptions;
+        Radzen.Blazor.RadzenPopup popOptions;
 
         private DataGridSettings dataGridSettings;
         /// <summary>

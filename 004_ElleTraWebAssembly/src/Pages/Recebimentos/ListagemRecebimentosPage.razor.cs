@@ -13,17 +13,13 @@ using ElleTra.Domain.Enums;
 using ElleTra.Infra.Client.Managers.Recebimentos;
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.WebAssembly.Dialogs;
-using ElleTra.WebAssembly.Helpers;
 using System.Linq.Dynamic.Core;
 using Microsoft.CSharp;
 using System.Net.Http.Json;
 using ElleTra.Application.Features.Recebimentos;
 using System.Text.Json;
 using ElleTra.WebAssembly.Components;
-using ElleTra.Infra.Common;
 using static System.Net.WebRequestMethods;
-using ElleTra.Shared.Extentions;
-using ElleTra.Application.Features.LogsAcesso;
 using Blazored.LocalStorage;
 
 namespace ElleTra.WebAssembly.Pages.Recebimentos
@@ -159,7 +155,7 @@ namespace ElleTra.WebAssembly.Pages.Recebimentos
             new Tuple<string, Radzen.LogicalFilterOperator>("OU", Radzen.LogicalFilterOperator.Or),
         };
 
-        private Radzen.Blazor.Rendering.Popup popConfigs = null!;
+        private Radzen.Blazor.RadzenPopup popConfigs = null!;
 
         private RadzenButton btnConfigs = null!;
 
@@ -562,12 +558,12 @@ namespace ElleTra.WebAssembly.Pages.Recebimentos
                 botoes.AddComponentReferenceCapture(10, referencia => btnConfigs = (RadzenButton)referencia);
                 botoes.CloseComponent();
 
-                botoes.OpenComponent<Radzen.Blazor.Rendering.Popup>(11);
+                botoes.OpenComponent<Radzen.Blazor.RadzenPopup>(11);
                 // Lazy delays rendering the popup's content until it is first opened.
                 botoes.AddAttribute(12, "Lazy", true);
                 botoes.AddAttribute(13, "Style", "display:none;position:absolute;height:300px;width:600px;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
                 botoes.AddAttribute(14, "ChildContent", (RenderFragment)RenderConfigsGrid);
-                botoes.AddComponentReferenceCapture(15, referencia => popConfigs = (Radzen.Blazor.Rendering.Popup)referencia);
+                botoes.AddComponentReferenceCapture(15, referencia => popConfigs = (Radzen.Blazor.RadzenPopup)referencia);
                 botoes.CloseComponent();
             }));
             builder.CloseComponent();

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Radzen;
 using Radzen.Blazor;
-using ElleTra.Application.Features.Devotos.Queries;
 using ElleTra.Application.Features.TiposInstalacao.Queries;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Common;
@@ -52,7 +51,7 @@ namespace ElleTra.WebAssembly.Pages.TiposInstalacao
         List<TipoInstalacaoDto> lista;
 
         RadzenButton btnOptions;
-        Radzen.Blazor.Rendering.Popup popOptions;
+        Radzen.Blazor.RadzenPopup popOptions;
 
         private DataGridSettings dataGridSettings;
         /// <summary>

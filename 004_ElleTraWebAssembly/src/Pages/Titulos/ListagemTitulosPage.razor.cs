@@ -92,7 +92,7 @@ public class ListagemTitulosPage : ComponentBase
     IEnumerable<EstadoTitulo> estadosTitulo = Enum.GetValues(typeof(EstadoTitulo))
         .ToDynamicList<EstadoTitulo>();
 
-    Popup configsPopup;
+    RadzenPopup configsPopup;
     RadzenButton btnConfigs;
 
     bool isBusy;
@@ -404,8 +404,8 @@ public class ListagemTitulosPage : ComponentBase
         {
             // Cria a expressão de filtro com base na seleção
             var expressionFilter = filtroVencido.Value
-                ? $"Estado == {(int)EstadoTitulo.Pendente} && DataVencimento < DateOnly.FromDateTime(DateTime.Now)"
-                : $"!(Estado == {(int)EstadoTitulo.Pendente} && DataVencimento < DateOnly.FromDateTime(DateTime.Now))";
+                ? $"Estado == {(int)EstadoTitulo.EmAberto} && DataVencimento < DateOnly.FromDateTime(DateTime.Now)"
+                : $"!(Estado == {(int)EstadoTitulo.EmAberto} && DataVencimento < DateOnly.FromDateTime(DateTime.Now))";
 
             // Aplica o filtro à coluna
             await column.SetCustomFilterExpressionAsync(expressionFilter);
@@ -498,13 +498,13 @@ public class ListagemTitulosPage : ComponentBase
 
         // The numeric Value of each menu item is its action code in the handler below. The number
         // 1 to 6 must match on both sides.
-        if (args.Data.Estado == EstadoTitulo.Pendente)
+        if (args.Data.Estado == EstadoTitulo.EmAberto)
             items.Add(new ContextMenuItem() { Text = "Imprimir", Value = 1 });
 
-        if (args.Data.Estado == EstadoTitulo.Nao_enviado)
+        if (args.Data.Estado == EstadoTitulo.Criado)
             items.Add(new ContextMenuItem() { Text = "Reenviar", Value = 4 });
 
-        if (args.Data.Estado == EstadoTitulo.Pendente)
+        if (args.Data.Estado == EstadoTitulo.EmAberto)
             items.Add(new ContextMenuItem() { Text = "Baixar", Value = 2 });
 
         // ImpedirAlterarVencimento reads titulosSelecionados, so the selection must be set to the
@@ -513,7 +513,7 @@ public class ListagemTitulosPage : ComponentBase
             items.Add(new ContextMenuItem() { Text = "Alterar Vencimento", Value = 6 });
 
         // Bank lookup is offered only for slips that have been sent and were not rejected.
-        if (args.Data.Estado != EstadoTitulo.Nao_enviado && args.Data.Estado != EstadoTitulo.Rejeitado)
+        if (args.Data.Estado != EstadoTitulo.Criado && args.Data.Estado != EstadoTitulo.Rejeitado)
             items.Add(new ContextMenuItem() { Text = "Consultar Sicoob", Value = 3 });
 
         if (args.Data.Estado == EstadoTitulo.Rejeitado)
@@ -597,10 +597,10 @@ public class ListagemTitulosPage : ComponentBase
 
         return titulo.Estado switch
         {
-            EstadoTitulo.Pendente => BadgeStyle.Primary,
+            EstadoTitulo.EmAberto => BadgeStyle.Primary,
             EstadoTitulo.Baixado => BadgeStyle.Success,
             EstadoTitulo.Cancelado => BadgeStyle.Warning,
-            EstadoTitulo.Nao_enviado => BadgeStyle.Light,
+            EstadoTitulo.Criado => BadgeStyle.Light,
             EstadoTitulo.Rejeitado => BadgeStyle.Danger,
             EstadoTitulo.Expirado => BadgeStyle.Secondary,
             _ => BadgeStyle.Warning
@@ -610,7 +610,7 @@ public class ListagemTitulosPage : ComponentBase
     bool NenhumSelecionado => titulosSelecionados == null || titulosSelecionados.Count == 0;
 
     /// <summary>
-    /// Printing the selected slips is allowed only for exactly one selected slip in the Pendente
+    /// Printing the selected slips is allowed only for exactly one selected slip in the EmAberto
     /// state.
     /// </summary>
     bool ImpedirImpressaoSelecionados
@@ -619,7 +619,7 @@ public class ListagemTitulosPage : ComponentBase
         {
             if (titulosSelecionados == null || titulosSelecionados.Count != 1) return true;
 
-            if (titulosSelecionados.FirstOrDefault().Estado != EstadoTitulo.Pendente) return true;
+            if (titulosSelecionados.FirstOrDefault().Estado != EstadoTitulo.EmAberto) return true;
 
             return false;
         }
@@ -637,7 +637,7 @@ public class ListagemTitulosPage : ComponentBase
 
             var tituloSelecionado = titulosSelecionados.FirstOrDefault();
 
-            if (tituloSelecionado.Estado != EstadoTitulo.Pendente) return true;
+            if (tituloSelecionado.Estado != EstadoTitulo.EmAberto) return true;
 
             if (tituloSelecionado.Vencido) return true;
 
@@ -804,11 +804,11 @@ public class ListagemTitulosPage : ComponentBase
         builder.AddComponentReferenceCapture(34, valor => btnConfigs = (RadzenButton)valor);
         builder.CloseComponent();
 
-        builder.OpenComponent<Popup>(40);
+        builder.OpenComponent<RadzenPopup>(40);
         builder.AddAttribute(41, "Lazy", true);
         builder.AddAttribute(42, "Style", "display:none;position:absolute;height:300px;width:600px;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
         builder.AddAttribute(43, "ChildContent", (RenderFragment)RenderConfigs);
-        builder.AddComponentReferenceCapture(44, valor => configsPopup = (Popup)valor);
+        builder.AddComponentReferenceCapture(44, valor => configsPopup = (RadzenPopup)valor);
         builder.CloseComponent();
     }
 

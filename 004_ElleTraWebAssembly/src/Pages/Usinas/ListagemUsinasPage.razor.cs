@@ -45,7 +45,7 @@ namespace ElleTra.WebAssembly.Pages.Usinas
         private System.Collections.Generic.IList<InstalacaoDto> tiposSelecionados;
         private System.Collections.Generic.List<InstalacaoDto> lista;
         private RadzenButton btnOptions;
-        private Popup popOptions;
+        private RadzenPopup popOptions;
         private DataGridSettings dataGridSettings;
 
         private DataGridSettings DataGridSettings
@@ -378,11 +378,11 @@ namespace ElleTra.WebAssembly.Pages.Usinas
                 toolbar.AddComponentReferenceCapture(16, value => btnOptions = (RadzenButton)value);
                 toolbar.CloseComponent();
 
-                toolbar.OpenComponent<Popup>(17);
+                toolbar.OpenComponent<RadzenPopup>(17);
                 toolbar.AddComponentParameter(18, "Lazy", true);
                 toolbar.AddComponentParameter(19, "Style", "display:none;position:absolute;height:300px;width:600px;padding:5px;border:var(--rz-panel-border);background-color:var(--rz-panel-background-color);");
                 toolbar.AddComponentParameter(20, "ChildContent", (RenderFragment)RenderizarOpcoes);
-                toolbar.AddComponentReferenceCapture(21, value => popOptions = (Popup)value);
+                toolbar.AddComponentReferenceCapture(21, value => popOptions = (RadzenPopup)value);
                 toolbar.CloseComponent();
             }));
             builder.CloseComponent();

@@ -25,7 +25,7 @@ namespace ElleTra.Application.Features.Bancos.Queries
         {
             try
             {
-                var bancos = await repo.Bancos.AsNoTracking().ToListAsync();
+                var bancos = await repo.Bancos.AsNoTracking().Where(x => !x.Excluido).ToListAsync();
 
                 return await Response<List<BancoDto>>.SuccessAsync(mapper.Map<List<BancoDto>>(bancos));
 

@@ -3,10 +3,16 @@ using FluentValidation;
 using MediatR;
 using Microsoft.EntityFrameworkCore;
 using ElleTra.Application.Features.CarteirasCobranca.Queries;
+using ElleTra.Application.Features.Faturas.Events;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Factories;
 using ElleTra.Application.Interfaces.Services;
+using ElleTra.Application.Models.DTOs;
+using ElleTra.Application.Models.DTOs.Sicoob;
+using ElleTra.Domain.Enums;
 using ElleTra.Shared.Wrapper;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace ElleTra.Application.Features.CarteirasCobranca.Commands
 {
@@ -19,11 +25,13 @@ namespace ElleTra.Application.Features.CarteirasCobranca.Commands
     {
         private readonly IBancoApiFactory bancoApiFactory;
         private readonly ISender sender;
+        private readonly IPublisher publisher;
 
-        public SincronizarTitulosHandler(ICacheService cacheService, IMapper mapper, IElleTraContext repo, IBancoApiFactory bancoApiFactory, ISender sender, ILogger<SincronizarTitulosHandler> logger) : base(cacheService, mapper, repo, logger)
+        public SincronizarTitulosHandler(ICacheService cacheService, IMapper mapper, IElleTraContext repo, IBancoApiFactory bancoApiFactory, ISender sender, IPublisher publisher, ILogger<SincronizarTitulosHandler> logger) : base(cacheService, mapper, repo, logger)
         {
             this.bancoApiFactory = bancoApiFactory;
             this.sender = sender;
+            this.publisher = publisher;
         }
 
         public async Task<IResponse<int>> Handle(SincronizarTitulosCommand request, CancellationToken cancellationToken)
@@ -48,12 +56,44 @@ namespace ElleTra.Application.Features.CarteirasCobranca.Commands
 
 
 
-                var titulos = await repo.Titulos.Where(x => x.CarteiraCobrancaId == request.CarteiraId).ToListAsync();
+                var titulos = await repo.Titulos.Where(x => x.CarteiraCobrancaId == request.CarteiraId && x.NossoNumero != null && x.Estado == EstadoTitulo.EmAberto).ToListAsync();
                 List<string> response = new();
 
                 foreach (var titulo in titulos)
                 {
-                    
+                    try
+                    {
+                        var ret = await api.ConsultarBoleto(titulo.NossoNumero.Value, carteira.Id);
+                        if (!ret.Succeeded)
+                        {
+                            response.AddRange(ret.Messages);
+                            continue;
+                        }
+
+                        // The bank's JSON comes in the first message, read as ConsultarBoletoSicoobQuery
+                        // reads it; the situation becomes an EstadoTitulo through the mapping.
+                        var boleto = JsonSerializer.Deserialize<BoletoSicoobDto>(JsonSerializer.Deserialize<JsonObject>(ret.Messages[0])["resultado"], new JsonSerializerOptions { PropertyNamingPolicy = JsonNamingPolicy.CamelCase });
+                        var dto = mapper.Map<TituloDto>(boleto);
+
+                        switch (dto.Estado)
+                        {
+                            case EstadoTitulo.Liquidado:
+                                dto.ValorPago = boleto.Valor;
+                                dto.DataCredito = boleto.ListaHistorico?.LastOrDefault()?.dataHistorico;
+                                await publisher.Publish(new TituloLiquidadoEvent { Titulo = dto }, cancellationToken);
+                                break;
+                            case EstadoTitulo.Baixado:
+                                await publisher.Publish(new TituloBaixadoEvent { Titulo = dto }, cancellationToken);
+                                break;
+                            case EstadoTitulo.EmAberto:
+                                await publisher.Publish(new TituloEmAbertoEvent { Titulo = dto }, cancellationToken);
+                                break;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        response.Add($"Título {titulo.NossoNumero}: {ex.Message}");
+                    }
                 }
 
                 if (response.Any())

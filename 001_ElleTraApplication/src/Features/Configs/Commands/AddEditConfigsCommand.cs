@@ -69,6 +69,7 @@ internal class AddEditConfigsHandler(ICacheService cacheService, IMapper mapper,
             mapper.Map(request.Model, config);
             
             await repo.SaveChangesAsync(cancellationToken);
+            await cacheService.Remove("get-configs");
             return await Response<int>.SuccessAsync(config.Id);
         }
         catch (Exception ex)

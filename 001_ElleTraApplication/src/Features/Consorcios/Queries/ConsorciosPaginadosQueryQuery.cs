@@ -26,7 +26,7 @@ internal class ConsorciosPaginadosHandler(ICacheService cacheService, IMapper ma
         try
         {
             var query = repo.Consorcios
-                .AsNoTracking();
+                .AsNoTracking().Where(x => !x.Excluido);
 
             var ret = new ListaPaginada<ConsorcioDto>();
 

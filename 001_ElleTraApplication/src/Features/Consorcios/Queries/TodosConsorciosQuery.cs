@@ -25,6 +25,7 @@ internal class TodosConsorciosHandler(ICacheService cacheService, IMapper mapper
         {
             var cons = await repo.Consorcios
                 .AsNoTracking()
+                .Where(x => !x.Excluido)
                 .ToListAsync();
 
             return await Response<List<ConsorcioDto>>.SuccessAsync(mapper.Map<List<ConsorcioDto>>(cons));

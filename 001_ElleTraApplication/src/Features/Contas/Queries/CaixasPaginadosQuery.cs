@@ -24,7 +24,7 @@ namespace ElleTra.Application.Features.Contas.Queries
     {
         public async Task<IResponse<ListaPaginada<ContaDto>>> Handle(CaixasPaginadosQuery request, CancellationToken cancellationToken)
         {
-            var query = repo.Contas.AsNoTracking().Include(x => x.Banco).Where(x => x.Tipo == TipoConta.CaixaLocal);
+            var query = repo.Contas.AsNoTracking().Include(x => x.Banco).Where(x => x.Tipo == TipoConta.CaixaLocal && !x.Excluido);
 
             var ret = new ListaPaginada<ContaDto>();
 

@@ -25,7 +25,7 @@ namespace ElleTra.Application.Features.Contas.Queries
     {
         public async Task<IResponse<ListaPaginada<ContaDto>>> Handle(ContasPaginadasQuery request, CancellationToken cancellationToken)
         {
-            var query = repo.Contas.AsNoTracking().Include(x => x.Banco).Where(x => x.Tipo == TipoConta.Banco);
+            var query = repo.Contas.AsNoTracking().Include(x => x.Banco).Where(x => x.Tipo == TipoConta.Banco && !x.Excluido);
 
             var ret = new ListaPaginada<ContaDto>();
 

@@ -21,7 +21,7 @@ namespace ElleTra.Application.Features.Contas.Queries
     {
         public async Task<IResponse<List<ContaDto>>> Handle(TodasContasQuery request, CancellationToken cancellationToken)
         {
-            var ret = await repo.Contas.AsNoTracking().Where(x => x.Tipo == TipoConta.Banco).ToListAsync();
+            var ret = await repo.Contas.AsNoTracking().Where(x => x.Tipo == TipoConta.Banco && !x.Excluido).ToListAsync();
             return await Response<List<ContaDto>>.SuccessAsync(mapper.Map<List<ContaDto>>(ret));
         }
     }

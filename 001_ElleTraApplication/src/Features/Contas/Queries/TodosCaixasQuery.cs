@@ -21,7 +21,7 @@ namespace ElleTra.Application.Features.Contas.Queries
     {
         public async Task<IResponse<List<ContaDto>>> Handle(TodosCaixasQuery request, CancellationToken cancellationToken)
         {
-            var ret = await repo.Contas.AsNoTracking().Where(x => x.Tipo == TipoConta.CaixaLocal).ToListAsync();
+            var ret = await repo.Contas.AsNoTracking().Where(x => x.Tipo == TipoConta.CaixaLocal && !x.Excluido).ToListAsync();
             return await Response<List<ContaDto>>.SuccessAsync(mapper.Map<List<ContaDto>>(ret));
         }
     }

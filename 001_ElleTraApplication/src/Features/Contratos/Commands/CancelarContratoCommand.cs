@@ -33,6 +33,7 @@ namespace ElleTra.Application.Features.Contratos.Commands
             try
             {
                 var entity = await repo.Contratos
+                                        .Include(x => x.Titulos)
                                         .FirstOrDefaultAsync(x => x.Id == request.Id);
 
                 if (entity == null)

@@ -39,7 +39,7 @@ internal class TituloLiquidadoEventHandler : INotificationHandler<TituloLiquidad
         {
             var fatura = await repo.Titulos
                 .Include(x => x.Contrato)
-                  .ThenInclude(x => x.CarteiraCobranca)
+                .Include(x => x.CarteiraCobranca)
                       .ThenInclude(x => x.DestinoConta)
                 .FirstOrDefaultAsync(x => x.NossoNumero == notification.Titulo.NossoNumero);
 
@@ -70,7 +70,7 @@ internal class TituloLiquidadoEventHandler : INotificationHandler<TituloLiquidad
                 ModoPagamento = ModoPagamento.Boleto
             };
 
-            fatura.Contrato.CarteiraCobranca.DestinoConta.Saldo += recebimentoLiquidacao.Valor;
+            fatura.CarteiraCobranca.DestinoConta.Saldo += recebimentoLiquidacao.Valor;
 
             await repo.Recebimentos.AddAsync(recebimentoLiquidacao);
 

@@ -23,7 +23,7 @@ namespace ElleTra.Application.Features.GruposClientes.Queries
         {
             var lista = await cacheService.GetOrSetDataAsync(
                 "get-grupos-clientes",
-                () => repo.GruposClientes.AsNoTracking().ToListAsync(),
+                () => repo.GruposClientes.AsNoTracking().Where(x => !x.Excluido).ToListAsync(),
                 DateTimeOffset.Now.AddDays(30)
                 );
 

@@ -26,7 +26,7 @@ namespace ElleTra.Application.Features.GruposClientes.Queries
         {
             try
             {
-                var query = repo.GruposClientes.AsNoTracking();
+                var query = repo.GruposClientes.AsNoTracking().Where(x => !x.Excluido);
                 ListaPaginada<GrupoClienteDto> ret = new();
                 if (!string.IsNullOrEmpty(request.Busca))
                     query = query.Where(request.Busca);

@@ -22,7 +22,7 @@ internal class ConsumidorasDiponiveisPorUsinaQueryHandler(ICacheService cacheSer
         try
         {
             IQueryable<Instalacao> query = repo.Instalacoes.AsNoTracking()
-                                               .Where(x => x.Geradoras.Any(g => g.ConsumidoraId == x.Id));
+                                               .Where(x => !x.Excluido && x.Geradoras.Any(g => g.ConsumidoraId == x.Id));
 
             if (!request.CarregarConectadas)
                  query = query .Where(x => !x.Geradoras.Any(g => g.GeradoraId == request.UsinaId));

@@ -24,7 +24,8 @@ internal class InstalacoesPaginadasHandler
 		var query = repo.Instalacoes
 			.Include(x => x.TipoInstalacao)
             .Include(x => x.Cliente)
-			.AsNoTracking();
+			.AsNoTracking()
+			.Where(x => !x.Excluido);
 		var listaPaginada = new ListaPaginada<InstalacaoDto>();
 
 		if (!string.IsNullOrEmpty(request.Busca))

@@ -60,7 +60,7 @@ internal class ObterUsinaHandler : RepoMapperCacheHandler, IRequestHandler<Obter
                                                   PotenciaIndividualModulos = x.PotenciaIndividualModulos,
                                                   PossuiTelhado = x.PossuiTelhado,
                                                   PeridoSaldo = repo.DadosGeracaoDistribuida.OrderByDescending(dg => dg.Periodo).LastOrDefault().Periodo.ToString("MM/yyyy"),
-                                                  QuotaUtilizada = repo.ConsumidorasGeradoras.Where(dg => dg.ConsumidoraId == x.Id).Sum(dg => dg.Quota),
+                                                  QuotaUtilizada = repo.ConsumidorasGeradoras.Where(dg => dg.GeradoraId == x.Id).Sum(dg => dg.Quota),
                                               })
                                               .FirstOrDefaultAsync(x => x.Id == request.Id, cancellationToken);
 

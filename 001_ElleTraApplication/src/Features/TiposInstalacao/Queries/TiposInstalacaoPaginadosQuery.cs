@@ -35,7 +35,7 @@ namespace ElleTra.Application.Features.TiposInstalacao.Queries
         public async Task<IResponse<ListaPaginada<TipoInstalacaoDto>>> Handle(TiposInstalacaoPaginadosQuery request, CancellationToken cancellationToken)
         {
 
-            var query = repo.TipoInstalacoes.AsNoTracking().AsQueryable();
+            var query = repo.TipoInstalacoes.AsNoTracking().Where(x => !x.Excluido);
             var ret = new ListaPaginada<TipoInstalacaoDto>();
 
             if (!String.IsNullOrEmpty(request.Busca))

@@ -32,6 +32,7 @@ namespace ElleTra.Application.Features.TiposInstalacao.Queries
                 var resultado = await repo
                     .TipoInstalacoes
                     .AsNoTracking()
+                    .Where(x => !x.Excluido)
                     .ToListAsync();
 
                 return await Response<List<TipoInstalacaoDto>>.SuccessAsync(mapper.Map<List<TipoInstalacaoDto>>(resultado));

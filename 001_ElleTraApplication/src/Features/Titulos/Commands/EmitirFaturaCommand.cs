@@ -78,9 +78,15 @@ internal class EmitirFaturaHandler : RepoMapperCacheHandler, IRequestHandler<Emi
                 return await Response<int>.FailAsync(erros);
             }
 
+            // The wallet is the one of the installation's active contract, else the system's default.
+            var contrato = await repo.Contratos.AsNoTracking().FirstOrDefaultAsync(x => x.InstalacaoId == request.InstalacaoId && x.Status == EstadoContrato.Ativo);
+            var carteiraId = contrato?.CarteiraCobrancaId ?? await repo.CarteirasCobranca.Where(x => x.PadraoSistema).Select(x => x.Id).FirstOrDefaultAsync();
+
             var entity = new Titulo()
             {
                 ClienteId = request.ClienteId,
+                ContratoId = contrato?.Id,
+                CarteiraCobrancaId = carteiraId,
                 DataVencimento = request.Vencimento,
                 ValorTitulo = request.Valor,
                 Consumo = request.Consumo,

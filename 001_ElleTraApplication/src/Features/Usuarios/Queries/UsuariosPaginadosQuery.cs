@@ -33,7 +33,8 @@ internal class UsuariosPaginadosHandler(ICacheService cacheService,
             .Include(x => x.GrupoUsuario)
             .Include(x => x.CaixaDestinoFechamento)
             .Include(x => x.CaixaRecebimento)
-            .Include(x => x.FotoUsuario);
+            .Include(x => x.FotoUsuario)
+            .Where(x => !x.Excluido);
         var ret = new ListaPaginada<UsuarioDto>();
 
         if (!string.IsNullOrEmpty(request.Busca))

@@ -54,7 +54,7 @@ internal class GetAssociadoSelecaoHandler : RepoMapperCacheHandler, IRequestHand
                 .Include(x => x.Municipio)
                 .ThenInclude(x => x.Uf)
                 .Include(x => x.GrupoCliente)
-                .Where(x => x.Id.ToString() == request.Busca || x.Nome.Contains(request.Busca) || x.TelefoneCelular.Contains(request.Busca) || x.CpfCnpj.Contains(request.Busca))
+                .Where(x => !x.Excluido && (x.Id.ToString() == request.Busca || x.Nome.Contains(request.Busca) || x.TelefoneCelular.Contains(request.Busca) || x.CpfCnpj.Contains(request.Busca)))
                 .ToListAsync(), DateTimeOffset.Now.AddMinutes(30));
 
             return await Response<List<ClienteSelecaoResult>>

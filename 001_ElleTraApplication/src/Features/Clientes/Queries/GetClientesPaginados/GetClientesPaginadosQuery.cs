@@ -45,7 +45,8 @@ namespace ElleTra.Application.Features.Clientes.Queries.GetClientesPaginados
                     .Include(x => x.GrupoCliente)
                     .Include(x => x.Municipio)
                     .ThenInclude(x => x.Uf)
-                    .AsNoTracking();
+                    .AsNoTracking()
+                    .Where(x => !x.Excluido);
 
                 var ret = new ListaPaginada<ClienteDto>();
 

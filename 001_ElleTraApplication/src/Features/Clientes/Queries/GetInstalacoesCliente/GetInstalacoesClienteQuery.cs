@@ -43,7 +43,7 @@ namespace ElleTra.Application.Features.Clientes.Queries.GetInstalacoesCliente
                     .Include(x => x.Geradoras)
                     .Include(x => x.Municipio)
                     .ThenInclude(x => x.Uf)
-                    .Where(x => x.ClienteId == request.ClienteId);
+                    .Where(x => x.ClienteId == request.ClienteId && !x.Excluido);
 
             var instalacoes = await query.ToListAsync();
      

@@ -45,7 +45,7 @@ namespace ElleTra.Application.Features.Clientes.Queries.GetInstalacoesCliente
                     .Include(x => x.Geradoras)
                     .Include(x => x.Municipio)
                     .ThenInclude(x => x.Uf)
-                    .Where(x => x.ClienteId == request.ClienteId && !x.Contratos.Any())
+                    .Where(x => x.ClienteId == request.ClienteId && !x.Excluido && !x.Contratos.Any())
                     .ToListAsync(cancellationToken);
 
                 return await Response<List<InstalacaoDto>>.SuccessAsync(mapper.Map<List<InstalacaoDto>>(listaInstalacoes));
