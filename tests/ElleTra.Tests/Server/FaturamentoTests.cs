@@ -210,7 +210,9 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
     [Fact]
     public async Task Faturamento_por_grupo_de_clientes()
     {
-        var grupoId = Ok(await Admin<IGrupoClienteManager>().SalvarAsync(new GrupoClienteDto { Nome = "Grupo Faturamento" }));
+        var grupos = Admin<IGrupoClienteManager>();
+        Ok(await grupos.SalvarAsync(new GrupoClienteDto { Nome = "Grupo Faturamento" }));
+        var grupoId = Assert.Single(Ok(await grupos.ObterTodosAsync()), g => g.Nome == "Grupo Faturamento").Id;
         Cadastro[] cadastros = [await CadastrarAsync(grupoId), await CadastrarAsync(grupoId)];
         foreach (var c in cadastros)
         {
@@ -224,7 +226,7 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
         // GerarFaturasDialog: the wallet, the group searched by name, the prospect, its due date,
         // then the items without problems.
         Assert.Contains(Ok(await Admin<ICarteiraCobrancaManager>().ObterTodasAsync()), c => c.Id == f.CarteiraId);
-        var grupo = Assert.Single(Ok(await Admin<IGrupoClienteManager>().ObterPaginadosAsync(new BasePagedQuery
+        var grupo = Assert.Single(Ok(await grupos.ObterPaginadosAsync(new BasePagedQuery
         {
             Busca = "Descricao.Contains(\"Faturamento\") || CpfCnpj.Contains(\"Faturamento\")", Skip = 0, Take = 10
         })).Itens);
@@ -260,17 +262,19 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
     }
 
     [Fact]
-    public async Task Imprimir_selecionados_e_nao_impressos_depois_marcar_impressos()
+    public async Task Imprimir_nao_impressos_e_selecionados_depois_marcar_impressos()
     {
         var c = await CadastrarAsync();
         var titulo = await EmitirAsync(c);
         var titulos = Admin<ITituloManager>();
+        Assert.False(titulo.Impresso);
 
-        var impressao = Assert.Single(Ok(await titulos.ImprimirTitulosAsync([titulo.Id])));
-        Assert.Equal((titulo.CodigoBarras, c.Instalacao), (impressao.CodigoBarras, impressao.NumInstalacao));
+        // ListagemTitulosPage: "Todos não impressos", then "Selecionados", which it marks printed.
         Assert.Contains(Ok(await titulos.ImprimirTitulosNaoImpressosAsync()), t => t.Id == titulo.Id);
-
+        var impressao = Assert.Single(Ok(await titulos.ImprimirTitulosAsync([titulo.Id])));
+        Assert.Equal((titulo.CodigoBarras, c.Instalacao, 170.00m), (impressao.CodigoBarras, impressao.NumInstalacao, impressao.ValorTotal));
         Ok(await titulos.MarcarFaturasComoImpressasAsync([titulo.Id]));
+
         Assert.True((await TituloAsync(c.Instalacao)).Impresso);
         Assert.DoesNotContain(Ok(await titulos.ImprimirTitulosNaoImpressosAsync()), t => t.Id == titulo.Id);
     }

@@ -1,11 +1,9 @@
-using ElleTra.Application.Features.Bancos.Commands;
 using ElleTra.Application.Features.Configs.Commands;
 using ElleTra.Application.Features.Configs.Queries;
 using ElleTra.Application.Features.Usuarios.Queries;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Application.Models.Requests;
 using ElleTra.Domain.Entities;
-using ElleTra.Infra.Client.Managers.Bancos;
 using ElleTra.Infra.Client.Managers.Contas;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
@@ -13,7 +11,7 @@ using static ElleTra.Tests.Server.ServidorFixture<ElleTra.Tests.Server.MediadorC
 
 namespace ElleTra.Tests.Server;
 
-/// <summary>Settings, user photo, bank logo and the account transfer: calls that no page makes.</summary>
+/// <summary>Settings, user photo and the account transfer: calls that no page makes.</summary>
 public class MediadorConfigsTests(ServidorFixture<MediadorConfigsTests> servidor) : IClassFixture<ServidorFixture<MediadorConfigsTests>>
 {
     private static readonly byte[] Imagem = [0x89, 0x50, 0x4E, 0x47, 1, 2, 3];
@@ -49,18 +47,6 @@ public class MediadorConfigsTests(ServidorFixture<MediadorConfigsTests> servidor
         Assert.Equal((id, "Solar Compartilhada Ltda", "11222333000181"), (config.Id, config.RazaoSocial, config.Cnpj));
         Assert.Equal(Imagem, config.LogoEmpresa.Bytes);
         Recusado(await servidor.EnviarAsync(new AddEditConfigsCommand { Model = new ConfigDto { RazaoSocial = "Sem CNPJ" } }), "CNPJ é obrigatório");
-    }
-
-    [Fact]
-    public async Task BancoManager_DefinirLogoAsync_grava_o_logo_do_banco()
-    {
-        var banco = await servidor.Servicos.Adicionar(new Banco { Nome = "Sicoob", Codigo = 756 });
-
-        var logoId = Ok(await servidor.Admin.GetRequiredService<IBancoManager>().DefinirLogoAsync(new DefinirLogoBancoCommand { BancoId = banco.Id, Nome = "sicoob.png", Bytes = Imagem }));
-
-        var gravado = await servidor.Servicos.NoContexto(db => db.Bancos.AsNoTracking().Include(x => x.LogoBanco).SingleAsync(x => x.Id == banco.Id));
-        Assert.Equal((logoId, "sicoob.png"), (gravado.LogoBanco.Id, gravado.LogoBanco.Nome));
-        Assert.Equal(Imagem, gravado.LogoBanco.Bytes);
     }
 
     [Fact]

@@ -61,7 +61,7 @@ public class MediadorContratosTests(ServidorFixture<MediadorContratosTests> serv
     }
 
     [Fact]
-    public async Task DadoGeracaoAdicionado_emite_a_fatura_do_contrato_ativo_para_daqui_a_sete_dias()
+    public async Task DadoGeracaoAdicionado_emite_e_registra_a_fatura_do_contrato_ativo_para_daqui_a_sete_dias()
     {
         var contrato = await servidor.Servicos.NovoContrato();
         var numero = await servidor.Servicos.NoContexto(db => db.Instalacoes.Where(x => x.Id == contrato.InstalacaoId).Select(x => x.NumeroInstalacao).SingleAsync());
@@ -72,6 +72,8 @@ public class MediadorContratosTests(ServidorFixture<MediadorContratosTests> serv
         Assert.Equal(DateOnly.FromDateTime(DateTime.Today.AddDays(7)), titulo.DataVencimento);
         // 200 kWh at the contract's 0,80 less its 10 %.
         Assert.Equal(144m, titulo.ValorTitulo);
+        Assert.Equal(EstadoTitulo.EmAberto, titulo.Estado);
+        Assert.NotNull(titulo.NossoNumero);
     }
 
     [Fact]

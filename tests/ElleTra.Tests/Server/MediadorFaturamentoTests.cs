@@ -51,7 +51,7 @@ public class MediadorFaturamentoTests(ServidorFixture<MediadorFaturamentoTests> 
     }
 
     [Fact]
-    public async Task SavarDadoGD_grava_o_dado_e_o_atualiza_no_mesmo_periodo()
+    public async Task SavarDadoGD_no_mesmo_periodo_atualiza_o_dado_gravado()
     {
         var dados = servidor.Admin.GetRequiredService<IDadosGeracaoDistribuidaManager>();
         var dado = new DadoGeracaoDistribuidaDto { Instalacao = $"70{MediadorDados.Proximo():D8}", Modalidade = "Autoconsumo", PeriodoMes = 4, PeriodoAno = 2026, Compensacao = 120 };

@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging;
 using ElleTra.Application.Interfaces.Context;
 using ElleTra.Application.Interfaces.Factories;
 using ElleTra.Application.Interfaces.Services;
+using ElleTra.Application.Features.Titulos.Events;
 using ElleTra.Application.Models.DTOs;
 using ElleTra.Domain.Entities;
 using ElleTra.Domain.Enums;
@@ -51,7 +52,9 @@ internal class DadoGeracaoAdicionadoHandler : RepoMapperCacheHandler, INotificat
 				logger.LogError(string.Join(Environment.NewLine, result.Messages));
 				return;
 			}
-			
+			repo.Titulos.Add(result.Data);
+			await repo.SaveChangesAsync(cancellationToken);
+			await publisher.Publish(new TitulosEmitidosEvent { TitulosIds = [result.Data.Id] }, cancellationToken);
 		}
 		catch (Exception ex)
 		{

@@ -40,6 +40,7 @@ internal class GetClienteHandler : RepoMapperCacheHandler, IRequestHandler<GetCl
         var cliente = await repo.Clientes
         .AsNoTracking()
         .Include(x => x.Municipio)
+        .ThenInclude(x => x.Uf)
         .Include(x => x.GrupoCliente)
         .FirstOrDefaultAsync(x => x.Id == request.ClienteId);
             
