@@ -320,6 +320,7 @@ public partial class GerarFaturasDialog
                 AnoRef = ProspectoCobrancaDto.AnoRef,
                 MesRef = ProspectoCobrancaDto.MesRef,
                 CarteiraCobrancaId = ProspectoCobrancaDto.CarteiraCobrancaId,
+                Vencimento = ProspectoCobrancaDto.Vencimento,
                 DadosFaturar = ProspectoCobrancaDto.DadosFaturar.Where(x => x.Problemas.Count == 0).ToList()
             };
             var result = await tituloManager.GerarFaturamentoPorProspectoAsync(model);
@@ -420,7 +421,7 @@ public partial class GerarFaturasDialog
         {
             var result = await grupoClienteManager.ObterPaginadosAsync(new BasePagedQuery
             {
-                Busca = args.Filter != null ? $"Descricao.Contains(\"{EscaparFiltro(args.Filter)}\") || CpfCnpj.Contains(\"{EscaparFiltro(args.Filter)}\")" : null,
+                Busca = args.Filter != null ? $"Nome.Contains(\"{EscaparFiltro(args.Filter)}\")" : null,
                 Ordenacao = args.OrderBy,
                 Take = args.Top,
                 Skip = args.Skip

@@ -58,9 +58,7 @@ public sealed class FaturamentoFixture : IAsyncLifetime
         await Servidor.InitializeAsync();
         ContaId = Ok(await Admin<IContaManager>().SalvarAsync(new ContaDto { Descricao = "Caixa Cobrança", Tipo = TipoConta.CaixaLocal, Observacao = "" }));
         bancoId = Ok(await Admin<IBancoManager>().SaveAsync(new BancoDto { Nome = "Sicoob", Codigo = 756 }));
-        CarteiraId = await SalvarCarteiraAsync("Carteira Sicoob", NumeroClienteSicoob);
-        // No screen marks a wallet as the system's default, which the consult and the import at Sicoob read.
-        await NoBancoDeDadosAsync(async db => (await db.CarteirasCobranca.FindAsync(CarteiraId)).PadraoSistema = true);
+        CarteiraId = await SalvarCarteiraAsync("Carteira Sicoob", NumeroClienteSicoob, padrao: true);
         ConsorcioId = Ok(await Admin<IConsorcioManager>().SalvarAsync(new ConsorcioDto { Nome = "Consórcio Solar", Cnpj = "11222333000181" }));
         var tipos = Admin<ITipoInstalacaoManager>();
         Ok(await tipos.SalvarAsync(new TipoInstalacaoDto { Descricao = "Bifásica", TipoLigacaoPadrao = TipoLigacaoPadrao.Bifasico, TensaoFase = 127 }));
@@ -71,13 +69,13 @@ public sealed class FaturamentoFixture : IAsyncLifetime
     public Task DisposeAsync() => Servidor.DisposeAsync();
 
     /// <summary>A Sicoob boleto wallet with what CarteiraCobrancaPage.Salvar demands of it.</summary>
-    public async Task<int> SalvarCarteiraAsync(string nome, int numeroCliente) =>
+    public async Task<int> SalvarCarteiraAsync(string nome, int numeroCliente, bool padrao = false) =>
         Ok(await Admin<ICarteiraCobrancaManager>().SaveAsync(new CarteiraCobrancaDto
         {
             Nome = nome, TipoCobranca = TipoCobranca.SicoobApiBoleto, EspecieTitulo = "DM", BancoId = bancoId, DestinoContaId = ContaId,
             NumeroClienteSicoob = numeroCliente, TipoRemessa = TipoCnab.Cnab240, TipoRetorno = TipoCnab.Cnab240, Convenio = "123456",
             Carteira = "1", Cedente = "ElleTra Energia", Agencia = "0001", ContaCorrente = "12345", ContaCorrenteDv = "6",
-            NomeEmpresa = "ElleTra Energia", InstrucoesBoleto1 = "Não receber após 30 dias", EFIChavePix = $"pix{numeroCliente}@elletra.local"
+            NomeEmpresa = "ElleTra Energia", InstrucoesBoleto1 = "Não receber após 30 dias", EFIChavePix = $"pix{numeroCliente}@elletra.local", PadraoSistema = padrao
         }));
 
     /// <summary>Changes rows that no screen reaches, in the server's own database context.</summary>
@@ -228,7 +226,7 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
         Assert.Contains(Ok(await Admin<ICarteiraCobrancaManager>().ObterTodasAsync()), c => c.Id == f.CarteiraId);
         var grupo = Assert.Single(Ok(await grupos.ObterPaginadosAsync(new BasePagedQuery
         {
-            Busca = "Descricao.Contains(\"Faturamento\") || CpfCnpj.Contains(\"Faturamento\")", Skip = 0, Take = 10
+            Busca = "Nome.Contains(\"Faturamento\")", Skip = 0, Take = 10
         })).Itens);
         var prospecto = Ok(await Admin<IInstalacaoManager>().ObterProspectoFaturasAsync(new ObterProspectoFaturamentoQuery
         {

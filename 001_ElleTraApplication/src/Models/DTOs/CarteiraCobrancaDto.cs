@@ -59,6 +59,10 @@ public class CarteiraCobrancaDto
     /// Marks this wallet as the default for receiving Pix.
     /// </summary>
     public bool PadraoRecebimentoPix { get; set; }
+    /// <summary>
+    /// Marks this wallet as the system default, used for Sicoob look-ups.
+    /// </summary>
+    public bool PadraoSistema { get; set; }
     public int? NumeroClienteSicoob { get; set; }
     public string SicoobClientId { get; set; }
     public bool SicoobSandbox { get; set; }

@@ -55,6 +55,7 @@ namespace ElleTra.Application.Features.CarteirasCobranca.Commands
                 var res = await repo.SaveChangesAsync(cancellationToken);
 
                 cacheService.Remove($"get-bytes-arquivo_{carteira.LogoEnderecoBoletoId}");
+                cacheService.Remove($"get-carteira-cob_{carteira.Id}");
 
                 return await Response<int>.SuccessAsync(res, "Imagem alterada com sucesso.");
             }

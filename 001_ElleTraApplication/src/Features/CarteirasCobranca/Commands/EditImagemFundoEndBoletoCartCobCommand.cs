@@ -80,6 +80,7 @@ internal class EditImagemFundoEndBoletoCartCobHandler : RepoMapperCacheHandler, 
         var ret = await repo.SaveChangesAsync();
 
         cacheService.Remove("get-bytes-arquivo_{id}".FormatSmart(new { id = carteira.ImagemFundoEnderecoBoletoId }));
+        cacheService.Remove($"get-carteira-cob_{carteira.Id}");
 
         return await Response<int>.SuccessAsync(ret, "Imagem alterada com sucesso.");
     }

@@ -81,6 +81,7 @@ internal class EditImagemParaUsoCorreiosCartCobHandler : RepoMapperCacheHandler,
             var ret = await repo.SaveChangesAsync(cancellationToken);
 
             cacheService.Remove("get-bytes-arquivo_{id}".FormatSmart(new { id = carteira.ImagemParaUsoCorreiosId }));
+            cacheService.Remove($"get-carteira-cob_{carteira.Id}");
 
             return await Response<int>.SuccessAsync(ret, "Imagem alterada com sucesso.");
         }

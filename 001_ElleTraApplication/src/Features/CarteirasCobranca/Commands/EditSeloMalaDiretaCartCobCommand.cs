@@ -59,6 +59,7 @@ namespace ElleTra.Application.Features.CarteirasCobranca.Commands
                 var res = await repo.SaveChangesAsync(cancellationToken);
 
                 cacheService.Remove($"get-bytes-arquivo_{carteira.SeloMalaDiretaId}");
+                cacheService.Remove($"get-carteira-cob_{carteira.Id}");
 
                 return await Response<int>.SuccessAsync(res, "Imagem alterada com sucesso.");
             }
