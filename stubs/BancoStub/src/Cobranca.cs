@@ -44,7 +44,7 @@ public class BoletoException(int status, string mensagem) : Exception(mensagem)
     public int Status { get; } = status;
 }
 
-/// <summary>The slips of every wallet (Sicoob client number), each wallet with its own nosso número sequence.</summary>
+/// <summary>The slips of every wallet (Sicoob client number), numbered in one nosso número sequence across all wallets.</summary>
 public class Cobranca
 {
     public const string Banco = "756";
@@ -52,7 +52,7 @@ public class Cobranca
     public const string Cooperativa = "0001";
     public const string EmAberto = "Em Aberto", Baixado = "Baixado", Liquidado = "Liquidado";
 
-    private readonly Dictionary<int, int> ultimoNossoNumero = new();
+    private int ultimoNossoNumero;
     private readonly Dictionary<(int Cliente, int NossoNumero), Boleto> boletos = new();
     private readonly object trava = new();
 
@@ -72,8 +72,7 @@ public class Cobranca
         lock (trava)
         {
             int cliente = b.NumeroCliente ?? 0;
-            int nossoNumero = ultimoNossoNumero.GetValueOrDefault(cliente) + 1;
-            ultimoNossoNumero[cliente] = nossoNumero;
+            int nossoNumero = ++ultimoNossoNumero;
 
             b.NumeroCliente = cliente;
             b.NossoNumero = nossoNumero;

@@ -187,7 +187,8 @@ public class CadastrosTests(ServidorFixture<CadastrosTests> servidor) : IClassFi
         var tipoId = await NovoTipoInstalacaoAsync("Usina trifásica");
         var id = await NovaInstalacaoAsync("3009990001", clienteId, tipoId, geradora: true, geracao: 5000);
         Assert.Equal(id, Assert.Single(Ok(await instalacoes.ObterPaginadosAsync(new BasePagedQuery { Busca = Contem("NumeroInstalacao", "3009990001") })).Itens).Id);
-        Assert.Equal(id, Assert.Single(Ok(await instalacoes.ObterUsinasPaginadasAsync(new BasePagedQuery { Busca = Contem("NumeroInstalacao", "3009990001") })).Itens).Id);
+        var usina = Assert.Single(Ok(await instalacoes.ObterUsinasPaginadasAsync(new BasePagedQuery { Busca = Contem("NumeroInstalacao", "3009990001") })).Itens);
+        Assert.Equal((id, "Dono da Usina", "Usina trifásica"), (usina.Id, usina.ClienteNome, usina.TipoInstalacaoDescricao));
         Assert.Contains(Ok(await Admin<IClienteManager>().GetInstalacoesPorClienteId(clienteId)), i => i.Id == id);
 
         var instalacao = Ok(await instalacoes.ObterAsync(id));

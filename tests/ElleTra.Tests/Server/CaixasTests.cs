@@ -19,8 +19,8 @@ public class CaixasTests(ServidorFixture<CaixasTests> servidor) : IClassFixture<
     public async Task Abrir_sangrar_ajustar_troco_e_fechar_com_recibo()
     {
         var admin = servidor.Admin.GetRequiredService<IContaManager>();
-        var caixaId = Ok(await admin.SalvarAsync(new ContaDto { Descricao = "Caixa Balcão", Tipo = TipoConta.CaixaLocal, Saldo = 200, Observacao = "" }));
-        var contaId = Ok(await admin.SalvarAsync(new ContaDto { Descricao = "Conta Cofre", Tipo = TipoConta.Banco, Saldo = 1000, Observacao = "" }));
+        var caixaId = Ok(await admin.SalvarAsync(new ContaDto { Descricao = "Caixa Balcão", Tipo = TipoConta.CaixaLocal, SaldoInicial = 200, Observacao = "" }));
+        var contaId = Ok(await admin.SalvarAsync(new ContaDto { Descricao = "Conta Cofre", Tipo = TipoConta.Banco, SaldoInicial = 1000, Observacao = "" }));
         Assert.Equal(caixaId, Assert.Single(Ok(await admin.ObterCaixasPaginadosAsync(new BasePagedQuery { Busca = "Descricao.Contains(\"Balcão\")" })).Itens).Id);
         Assert.False((await admin.AbrirCaixaAsync()).Succeeded);
 

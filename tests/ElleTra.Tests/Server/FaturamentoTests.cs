@@ -68,14 +68,12 @@ public sealed class FaturamentoFixture : IAsyncLifetime
 
     public Task DisposeAsync() => Servidor.DisposeAsync();
 
-    /// <summary>A Sicoob boleto wallet with what CarteiraCobrancaPage.Salvar demands of it.</summary>
+    /// <summary>A Sicoob boleto wallet with the fields that CarteiraCobrancaPage shows and demands for it.</summary>
     public async Task<int> SalvarCarteiraAsync(string nome, int numeroCliente, bool padrao = false) =>
         Ok(await Admin<ICarteiraCobrancaManager>().SaveAsync(new CarteiraCobrancaDto
         {
             Nome = nome, TipoCobranca = TipoCobranca.SicoobApiBoleto, EspecieTitulo = "DM", BancoId = bancoId, DestinoContaId = ContaId,
-            NumeroClienteSicoob = numeroCliente, TipoRemessa = TipoCnab.Cnab240, TipoRetorno = TipoCnab.Cnab240, Convenio = "123456",
-            Carteira = "1", Cedente = "ElleTra Energia", Agencia = "0001", ContaCorrente = "12345", ContaCorrenteDv = "6",
-            NomeEmpresa = "ElleTra Energia", InstrucoesBoleto1 = "Não receber após 30 dias", EFIChavePix = $"pix{numeroCliente}@elletra.local", PadraoSistema = padrao
+            NumeroClienteSicoob = numeroCliente, ContaCorrente = "12345", NomeEmpresa = "ElleTra Energia", InstrucoesBoleto1 = "Não receber após 30 dias", EFIChavePix = $"pix{numeroCliente}@elletra.local", PadraoSistema = padrao
         }));
 
     /// <summary>Changes rows that no screen reaches, in the server's own database context.</summary>
@@ -113,7 +111,7 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
     }
 
     /// <summary>A client (unless given), a consumer installation and its active contract on the wallet, as their pages save them.</summary>
-    private async Task<Cadastro> CadastrarAsync(int? grupoId = null, int? clienteId = null, bool comContrato = true)
+    private async Task<Cadastro> CadastrarAsync(int? grupoId = null, int? clienteId = null, bool comContrato = true, int? carteiraId = null)
     {
         var n = Interlocked.Increment(ref sequencia);
         var cpf = clienteId == null ? Cpf(n) : null;
@@ -130,7 +128,7 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
         }));
         var contratoId = !comContrato ? 0 : Ok(await Admin<IContratoManager>().SalvarAsync(new ContratoDto
         {
-            ClienteId = clienteId.Value, InstalacaoId = instalacaoId, CarteiraCobrancaId = f.CarteiraId, ConsorcioId = f.ConsorcioId,
+            ClienteId = clienteId.Value, InstalacaoId = instalacaoId, CarteiraCobrancaId = carteiraId ?? f.CarteiraId, ConsorcioId = f.ConsorcioId,
             DataInicio = Hoje, ValorKwh = 0.80m, ValorKwhConcessionaria = 0.95m, Desconto = 15
         }));
         return new(clienteId.Value, cpf, instalacao, contratoId);
@@ -374,16 +372,22 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
     [Fact]
     public async Task Pago_no_banco_vira_recebimento_na_sincronizacao()
     {
-        var c = await CadastrarAsync();
+        // Two new wallets, each with its first slip: the sync of one leaves the other's título alone.
+        int[] carteiras = [await f.SalvarCarteiraAsync("Carteira Paga", 2000001), await f.SalvarCarteiraAsync("Carteira em Aberto", 2000002)];
+        var c = await CadastrarAsync(carteiraId: carteiras[0]);
+        var outro = await CadastrarAsync(carteiraId: carteiras[1]);
         var titulo = await EmitirAsync(c);
+        await EmitirAsync(outro);
         using (var http = new HttpClient())
         {
-            (await http.PostAsync(Sicoob($"boletos/{titulo.NossoNumero}/pagar?numeroCliente={FaturamentoFixture.NumeroClienteSicoob}"), null)).EnsureSuccessStatusCode();
+            (await http.PostAsync(Sicoob($"boletos/{titulo.NossoNumero}/pagar?numeroCliente=2000001"), null)).EnsureSuccessStatusCode();
         }
 
-        Ok(await f.Servidor.EnviarAsync(new SincronizarTitulosCommand { CarteiraId = f.CarteiraId }));
+        foreach (var carteiraId in carteiras)
+            Ok(await f.Servidor.EnviarAsync(new SincronizarTitulosCommand { CarteiraId = carteiraId }));
 
         Assert.Equal(EstadoTitulo.Liquidado, (await TituloAsync(c.Instalacao)).Estado);
+        Assert.Equal(EstadoTitulo.EmAberto, (await TituloAsync(outro.Instalacao)).Estado);
         // ListagemRecebimentosPage, and the wallet's destination cash desk credited.
         var recebimento = Assert.Single(Ok(await Admin<IRecebimentoManager>().ObterPaginadosAsync(new BasePagedQuery
         {

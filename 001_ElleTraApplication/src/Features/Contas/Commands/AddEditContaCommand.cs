@@ -28,6 +28,7 @@ namespace ElleTra.Application.Features.Contas.Commands
             {
                 item = mapper.Map<Conta>(request.Model);
                 item.DataCadastro = DateTime.Now;
+                item.Saldo = item.SaldoInicial + item.TrocoFixo;
                 await repo.Contas.AddAsync(item);
             }
             else
