@@ -11,9 +11,12 @@ using MediatR;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
+using System.Globalization;
 
 // The code writes DateTime.Now (Kind Local) everywhere.
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+// The code formats and parses dates and money as pt-BR.
+CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
 
 var builder = WebApplication.CreateBuilder(args);
 var application = typeof(Utilidades).Assembly;

@@ -289,9 +289,6 @@ namespace ElleTra.WebAssembly.Dialogs
                         return;
                     }
 
-                    // Built but never passed to the request.
-                    var contaOrigem = $"Ajuste de troco de caixa. Usuário ID:{Usuario.Id} Usuário Nome: {Usuario.Nome}";                     
-
                     // Looked up in the filtered list, so the result is null if caixaId is not
                     // there.
                     var caixaOrigemFim = caixasRecebimento.FirstOrDefault(x => x.Id == caixaId);

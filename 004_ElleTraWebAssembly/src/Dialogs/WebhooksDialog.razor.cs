@@ -23,9 +23,10 @@ public partial class WebhooksDialog : ComponentBase
     public int CarteiraCobrancaId { get; set; }
 
     /// <summary>
-    /// Cascaded from the parent, so it must be present before initialization runs.
+    /// The dialog renders outside MainLayout's cascade, so it has its own overlay, whose reference
+    /// exists from the first render on.
     /// </summary>
-    [CascadingParameter] public LoadingDialog loadingDialog { get; set; }
+    public LoadingDialog loadingDialog { get; set; }
 
     /// <summary>
     /// Starts empty so the list can render before the first load finishes.
@@ -33,11 +34,12 @@ public partial class WebhooksDialog : ComponentBase
     private IEnumerable<WebhookListItemResponse> Webhooks = Enumerable.Empty<WebhookListItemResponse>();
 
 
-    protected override async Task OnInitializedAsync()
+    protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        await CarregarWebhooks();
+        if (firstRender)
+            await CarregarWebhooks();
 
-        await base.OnInitializedAsync();
+        await base.OnAfterRenderAsync(firstRender);
     }
 
     /// <summary>

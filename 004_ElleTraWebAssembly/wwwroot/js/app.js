@@ -32,9 +32,10 @@ function SetFocus(elementId) {
     }
 }
 
-// Keeps only digits, separators and the sign in a money field.
+// Keeps only digits, separators and the sign in a money field. The caller passes "#" and the
+// field's id, a GUID that may start with a digit, so the element is found by that id.
 function maskMoney(selector) {
-    const input = document.querySelector(selector);
+    const input = document.getElementById(selector.replace(/^#/, ""));
     if (input) {
         input.addEventListener("input", () => {
             input.value = input.value.replace(/[^0-9.,-]/g, "");

@@ -349,40 +349,42 @@ public partial class CarteiraCobrancaPage : ComponentBase
             }
 
             // Matches on the enum name, case-insensitively. Every type whose name contains
-            // "boleto", Sicoob included, must pass all the checks below before saving.
+            // "boleto" must pass the checks below before saving; those of the fields that the page
+            // shows for Bradesco alone apply to Bradesco. Sicoob's calls read its Conta Corrente.
+            var bradesco = CarteiraCobranca.TipoCobranca == TipoCobranca.BradescoBoleto;
             if (CarteiraCobranca.TipoCobranca.ToString().ToLower().Contains("boleto"))
             {
-                if (!CarteiraCobranca.TipoRemessa.HasValue)
+                if (bradesco && !CarteiraCobranca.TipoRemessa.HasValue)
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve informar o tipo de remessa na guia 'Configurações Boleto'.");
                     return;
                 }
 
-                if (!CarteiraCobranca.TipoRetorno.HasValue)
+                if (bradesco && !CarteiraCobranca.TipoRetorno.HasValue)
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve informar o tipo de retorno na guia 'Configurações Boleto'.");
                     return;
                 }
 
-                if (string.IsNullOrEmpty(CarteiraCobranca.Convenio))
+                if (bradesco && string.IsNullOrEmpty(CarteiraCobranca.Convenio))
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve informar o Convênio na guia 'Configurações Boleto'.");
                     return;
                 }
 
-                if (string.IsNullOrEmpty(CarteiraCobranca.Carteira))
+                if (bradesco && string.IsNullOrEmpty(CarteiraCobranca.Carteira))
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve preencher o campo Carteira na guia 'Configurações Boleto'.");
                     return;
                 }
 
-                if (string.IsNullOrEmpty(CarteiraCobranca.Cedente))
+                if (bradesco && string.IsNullOrEmpty(CarteiraCobranca.Cedente))
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve informar a Cedente na guia 'Configurações Boleto'.");
                     return;
                 }
 
-                if (string.IsNullOrEmpty(CarteiraCobranca.Agencia))
+                if (bradesco && string.IsNullOrEmpty(CarteiraCobranca.Agencia))
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve informar a Agência na guia 'Configurações Boleto'.");
                     return;
@@ -394,7 +396,7 @@ public partial class CarteiraCobrancaPage : ComponentBase
                     return;
                 }
 
-                if (string.IsNullOrEmpty(CarteiraCobranca.ContaCorrenteDv))
+                if (bradesco && string.IsNullOrEmpty(CarteiraCobranca.ContaCorrenteDv))
                 {
                     await toast.ShowWarning("Para uma carteira de cobrança do tipo BoletoProposta você deve informar a Conta Corrente DV na guia 'Configurações Boleto'.");
                     return;
@@ -463,9 +465,8 @@ public partial class CarteiraCobrancaPage : ComponentBase
     {
         try
         {
-            // The dialog result is awaited again before it is tested. Only a result that is the
-            // boolean true triggers a reload.
-            var sucesso = await await radzenDialog.OpenAsync<ConfigurarWebhookDialog>($"Configurar Webhook", new Dictionary<string, object>()
+            // Only a result that is the boolean true triggers a reload.
+            var sucesso = await radzenDialog.OpenAsync<ConfigurarWebhookDialog>($"Configurar Webhook", new Dictionary<string, object>()
             {
                 { "Command", new ConfigWebhookCommand()
                 {

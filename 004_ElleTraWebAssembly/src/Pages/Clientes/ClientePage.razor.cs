@@ -134,7 +134,7 @@ namespace ElleTra.WebAssembly.Pages.Clientes
                 if (value != null)
                     _ = CarregarMunicipios(value.Value, true);
                 else
-                    _ = CarregarMunicipios(value.Value, false);
+                    Municipios = Enumerable.Empty<MunicipioDto>();
 
             }
         }

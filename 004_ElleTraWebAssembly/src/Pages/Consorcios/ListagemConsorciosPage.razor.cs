@@ -8,7 +8,6 @@ using ElleTra.WebAssembly.Dialogs;
 using ElleTra.Application.Models.DTOs;         
 using ElleTra.Infra.Client.Services.Notifications;
 using ElleTra.WebAssembly.Extensions;
-using ElleTra.WebAssembly.Pages.Instalacoes;
 
 namespace ElleTra.WebAssembly.Pages.Consorcios
 {
@@ -154,7 +153,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
 
         private async Task Adicionar()
         {
-            var result = await radzenDialog.OpenAsync<InstalacaoPage>("Novo Consórcio", null, dOpt);
+            var result = await radzenDialog.OpenAsync<ConsorcioPage>("Novo Consórcio", null, dOpt);
 
             // The dialog result is a bool only when the dialog closes itself with one; closing by
             // other means yields a different value and skips the refresh.
@@ -177,7 +176,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
                 Dictionary<string, object> parameters = new Dictionary<string, object>();
                 parameters.Add("ConsorcioId", tiposSelecionados[0].Id);
 
-                var result = await radzenDialog.OpenAsync<InstalacaoPage>($"Editar Consórcio: {tiposSelecionados[0].Nome}", parameters, dOpt);
+                var result = await radzenDialog.OpenAsync<ConsorcioPage>($"Editar Consórcio: {tiposSelecionados[0].Nome}", parameters, dOpt);
 
                 if (result is bool)
                 {
@@ -194,8 +193,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
         {
             try
             {
-                // Only the first selected item is deleted; the grid is not refreshed after a
-                // successful delete.
+                // Only the first selected item is deleted.
                 if (tiposSelecionados != null && tiposSelecionados[0] != null)
                 {
                     var confirm = await radzenDialog!.Confirm($"As transações efetuadas vinculadas a essa instalação serão mantidas. Tem certeza que deseja prosseguir?", $"Confirma exclusão?", new ConfirmOptions()
@@ -213,6 +211,8 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
                             response.Messages.ForEach(async (msg) => await toast.ShowError(msg));
                             return;
                         }
+
+                        await grid.RefreshDataAsync();
                     }
                 }
                 else

@@ -194,6 +194,8 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                             result.Messages.ForEach(async msg => await toast.ShowError(msg));
                             return;
                         }
+
+                        await grid.RefreshDataAsync();
                     }
                 }
                 else

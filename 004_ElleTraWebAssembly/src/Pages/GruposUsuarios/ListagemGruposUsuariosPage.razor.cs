@@ -53,7 +53,7 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
         RadzenDataGrid<GrupoUsuarioDto> grid = default!;
         IList<GrupoUsuarioDto>? selecionados = null;
 
-        List<GrupoUsuarioDto> lista = new();
+        List<GrupoUsuarioDto> lista;
         RadzenButton btnOptions = default!;
         RadzenPopup popupOptions = default!;
 
@@ -205,6 +205,8 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
 
                         if (!deleteResult.Succeeded)
                             deleteResult.Messages.ForEach(async msg => await toast.ShowError(msg));
+                        else
+                            await grid.RefreshDataAsync();
                     }
                 }
                 else

@@ -24,8 +24,8 @@ public partial class RelatorioInadimplenciaPage
     private enum TipoData { Data, Periodo};
     private RadzenDatePicker<DateOnly?> dpInicio;
     private RadzenDatePicker<DateOnly?> dpFim;
-    DateOnly? DataInicio { get; set; } = DateOnly.FromDateTime(DateTime.Today);
-    DateOnly? DataFim { get; set; } = DateOnly.FromDateTime(DateTime.Today.AddDays(-30));
+    DateOnly? DataInicio { get; set; } = DateOnly.FromDateTime(DateTime.Today.AddDays(-30));
+    DateOnly? DataFim { get; set; } = DateOnly.FromDateTime(DateTime.Today);
     private bool incluirCpfCnpj = true;
     private bool incluirEmail = false;
     private bool incluirInstalacao = true;

@@ -199,6 +199,10 @@ namespace ElleTra.WebAssembly.Pages.TiposInstalacao
                                 await toast.ShowError(msg);
                             });
                         }
+                        else
+                        {
+                            await grid.RefreshDataAsync();
+                        }
                     }
                 }
                 else

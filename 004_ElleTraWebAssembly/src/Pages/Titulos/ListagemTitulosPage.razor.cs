@@ -1000,7 +1000,9 @@ public class ListagemTitulosPage : ComponentBase
             ["Title"] = "Cliente",
             ["Property"] = "ClienteNome",
             ["SortProperty"] = "Cliente.Nome",
-            ["FilterProperty"] = "Cliente.Nome"
+            ["FilterProperty"] = "Cliente.Nome",
+            // The server filters Titulo, whose Cliente.Nome TituloDto lacks: the type is given.
+            ["Type"] = typeof(string)
         });
 
         AdicionarColuna(builder, 14, new Dictionary<string, object>
