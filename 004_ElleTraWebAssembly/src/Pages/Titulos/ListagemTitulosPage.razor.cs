@@ -941,7 +941,8 @@ public class ListagemTitulosPage : ComponentBase
             ["Title"] = "Instalação",
             ["SortProperty"] = "Contrato.Instalacao.NumeroInstalacao",
             ["Property"] = "ContratoNumInstalacao",
-            ["FilterProperty"] = "Contrato.Instalacao.NumeroInstalacao"
+            ["FilterOperator"] = FilterOperator.Custom,
+            ["FilterTemplate"] = (RenderFragment<RadzenDataGridColumn<TituloDto>>)(coluna => filtro => RenderFiltroTexto(filtro, coluna, "Contrato.Instalacao.NumeroInstalacao"))
         });
 
         AdicionarColuna(builder, 6, new Dictionary<string, object>
@@ -1000,9 +1001,8 @@ public class ListagemTitulosPage : ComponentBase
             ["Title"] = "Cliente",
             ["Property"] = "ClienteNome",
             ["SortProperty"] = "Cliente.Nome",
-            ["FilterProperty"] = "Cliente.Nome",
-            // The server filters Titulo, whose Cliente.Nome TituloDto lacks: the type is given.
-            ["Type"] = typeof(string)
+            ["FilterOperator"] = FilterOperator.Custom,
+            ["FilterTemplate"] = (RenderFragment<RadzenDataGridColumn<TituloDto>>)(coluna => filtro => RenderFiltroTexto(filtro, coluna, "Cliente.Nome"))
         });
 
         AdicionarColuna(builder, 14, new Dictionary<string, object>
@@ -1057,6 +1057,27 @@ public class ListagemTitulosPage : ComponentBase
         builder.AddAttribute(8, "ValueExpression", (Expression<Func<IEnumerable<EstadoTitulo>>>)(() => estadosSelecionados));
         builder.AddAttribute(9, "Template", (RenderFragment<dynamic>)(item => texto => texto.AddContent(0, ((EstadoTitulo)item).ToStringF())));
         builder.CloseComponent();
+    }
+
+    /// <summary>
+    /// Text filter on a path of Titulo, which the server filters, that is not a member of
+    /// TituloDto: the grid drops a filter on such a path, so the column gets the expression as its
+    /// custom filter.
+    /// </summary>
+    void RenderFiltroTexto(RenderTreeBuilder builder, RadzenDataGridColumn<TituloDto> coluna, string caminho)
+    {
+        builder.OpenComponent<RadzenTextBox>(0);
+        builder.AddAttribute(1, "Style", "width:100%;");
+        builder.AddAttribute(2, "Change", EventCallback.Factory.Create<string>(this, texto => FiltroTextoChanged(coluna, caminho, texto)));
+        builder.CloseComponent();
+    }
+
+    private async Task FiltroTextoChanged(RadzenDataGridColumn<TituloDto> column, string caminho, string texto)
+    {
+        // Backslashes and quotes are escaped, so the text stays one string literal.
+        var valor = texto?.Trim().ToLower().Replace("\\", "\\\\").Replace("\"", "\\\"");
+        await column.SetCustomFilterExpressionAsync(string.IsNullOrEmpty(valor) ? "" : $"{caminho}.ToLower().Contains(\"{valor}\")");
+        await grid.RefreshDataAsync();
     }
 
     void RenderFiltroVencido(RenderTreeBuilder builder, RadzenDataGridColumn<TituloDto> coluna)
