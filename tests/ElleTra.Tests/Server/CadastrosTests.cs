@@ -222,6 +222,8 @@ public class CadastrosTests(ServidorFixture<CadastrosTests> servidor) : IClassFi
         Assert.Equal((consumidoraId, "3008880002", 30m), (consumidora.ConsumidoraId, consumidora.ConsumidoraNumInstalacao, consumidora.Quota));
         var usina = Ok(await instalacoes.ObterUsinaPorIdAsync(new(usinaId)));
         Assert.Equal(("3008880001", 700), (usina.NumeroInstalacao, usina.GeracaoRestante));
+        var linha = Assert.Single(Ok(await instalacoes.ObterUsinasPaginadasAsync(new BasePagedQuery { Busca = Contem("NumeroInstalacao", "3008880001") })).Itens);
+        Assert.Equal<(decimal?, decimal?)>((30m, 700m), (linha.QuotaUtilizada, linha.GeracaoRestante));
     }
 
     [Fact]

@@ -423,6 +423,7 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
 
         var linha = Assert.Single(relatorio.Linhas, l => l[4] == c.Instalacao);
         Assert.Equal(titulo.DataVencimento.Value.ToString("dd/MM/yyyy"), linha[0]);
+        Assert.Equal(new[] { $"Data Início: {Hoje:dd/MM/yyyy}", $"Data Fim: {Hoje.AddDays(30):dd/MM/yyyy}" }, relatorio.Filtros);
     }
 
     [Fact]

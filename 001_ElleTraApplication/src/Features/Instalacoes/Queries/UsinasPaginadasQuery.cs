@@ -29,7 +29,7 @@ namespace ElleTra.Application.Features.Instalacoes.Queries
         public UsinasPaginadasHandler(ICacheService cacheService, IMapper mapper, IElleTraContext repo, ILogger<UsinasPaginadasHandler> logger) : base(cacheService, mapper, repo, logger) { }
         public async Task<IResponse<ListaPaginada<InstalacaoDto>>> Handle(UsinasPaginadasQuery request, CancellationToken cancellationToken)
         {
-            IQueryable<Instalacao> query = repo.Instalacoes.Include(x => x.TipoInstalacao).Include(x => x.Cliente).AsNoTracking().Where(x => !x.Excluido);
+            IQueryable<Instalacao> query = repo.Instalacoes.Include(x => x.TipoInstalacao).Include(x => x.Cliente).Include(x => x.Consumidoras).ThenInclude(x => x.Consumidora).AsNoTracking().Where(x => !x.Excluido);
             if (!string.IsNullOrEmpty(request.Busca))
                 query = query.Where(request.Busca);
             if (!string.IsNullOrEmpty(request.Ordenacao))

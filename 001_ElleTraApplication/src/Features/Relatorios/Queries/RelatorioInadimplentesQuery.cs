@@ -80,8 +80,8 @@ namespace ElleTra.Application.Features.Relatorios.Queries
                 relatorio.Usuario = userName;
                 relatorio.Filtros = new List<string>
                 {
-                    "Data Início: " + DateTime.Now.AddDays(-30).ToString("dd/MM/yyyy"),
-                    "Data Fim: " + DateTime.Now.ToString("dd/MM/yyyy")
+                    "Data Início: " + request.DataInicio.ToString("dd/MM/yyyy"),
+                    "Data Fim: " + request.DataFim.ToString("dd/MM/yyyy")
                 };
 
                 relatorio.Colunas = new ColunasDTO
