@@ -171,20 +171,14 @@ public partial class AdicionarConsumidoraDialog
         }
     }
 
-    private void CompensacaoAlvoChanged(ChangeEventArgs args)
+    private void CompensacaoAlvoChanged(int valor)
     {
-        if(args.Value != null)
-        {
-            ConsumidoraGeradora.Quota = this.GetQuotaByCompAlvo(this.Usina, Convert.ToInt32(args.Value));
-        }
+        ConsumidoraGeradora.Quota = this.GetQuotaByCompAlvo(this.Usina, valor);
     }
 
-    private void QuotaChanged(ChangeEventArgs args)
+    private void QuotaChanged(decimal valor)
     {
-        if(args.Value != null)
-        {
-            CompensacaoAlvo = this.GetAlvoByQuota(this.Usina, Convert.ToInt32(args.Value));
-        }
+        CompensacaoAlvo = this.GetAlvoByQuota(this.Usina, Convert.ToInt32(valor));
     }
 
 
@@ -204,6 +198,13 @@ public partial class AdicionarConsumidoraDialog
             {
                 await toast.ShowWarning($"Quota não pode ultrapassar 100%. Quota restante da usina: {ucMaximaGeracao - Usina.QuotaUtilizada}%");
                 return;
+            }
+
+            // The page's card shows the chosen installation's number and average consumption.
+            if (InstalacaoSelecionada != null)
+            {
+                ConsumidoraGeradora.ConsumidoraNumInstalacao = InstalacaoSelecionada.NumeroInstalacao;
+                ConsumidoraGeradora.ConsumidoraMediaConsumo = InstalacaoSelecionada.MediaConsumo;
             }
 
             // On success the dialog closes with the edited DTO. Cancelar closes with null, and a
