@@ -1,7 +1,7 @@
 // Stand-in that replaces the Sicoob Cobrança and Efí Pix APIs for this project. It serves only the
 // calls that the server's SicoobApiService and EfiPixService make, plus one call of its own that marks
-// a slip paid (what a payer does at the bank). State is kept in memory. Listens on 127.0.0.1:5081
-// unless --urls says otherwise.
+// a slip paid (what a payer does at the bank). State is kept in memory, and also in the JSON file
+// that --estado names, when given. Listens on 127.0.0.1:5081 unless --urls says otherwise.
 //   Sicoob (under /sicoob):
 //     POST  /boletos                                             register a slip -> {"resultado":{...}}
 //     GET   /boletos?numeroCliente=&nossoNumero=                 one slip -> {"resultado":{...}}
@@ -22,9 +22,11 @@ public static class BancoStubApp
     public static WebApplication Build(string[] args)
     {
         var builder = WebApplication.CreateBuilder(args);
-        // Only --urls moves it: an appsettings.json found beside it (e.g. the server's, in a test
-        // project's output) is not its own.
-        builder.WebHost.UseUrls(new ConfigurationBuilder().AddCommandLine(args).Build()["urls"] ?? "http://127.0.0.1:5081");
+        // Only --urls moves it and only --estado keeps its state in a file: an appsettings.json
+        // found beside it (e.g. the server's, in a test project's output) is not its own.
+        var opcoes = new ConfigurationBuilder().AddCommandLine(args).Build();
+        builder.WebHost.UseUrls(opcoes["urls"] ?? "http://127.0.0.1:5081");
+        builder.Services.AddSingleton(Estado.Abrir(opcoes["estado"]));
         builder.Services.AddSingleton<Cobranca>();
         builder.Services.AddSingleton<WebhooksPix>();
 

@@ -1,5 +1,9 @@
 // Part of the stand-in that replaces the Sicoob Cobrança and Efí Pix APIs for this project:
-// the slips and the Pix webhooks it keeps, in memory only.
+// the slips, the nosso número sequence and the Pix webhooks it keeps, in memory, and also in the
+// JSON file that --estado names, when given: read on start, rewritten after each change.
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
 namespace BancoStub;
 
 public class Pagador
@@ -44,6 +48,34 @@ public class BoletoException(int status, string mensagem) : Exception(mensagem)
     public int Status { get; } = status;
 }
 
+/// <summary>All the stand-in keeps, under one lock, written to one file.</summary>
+public class Estado
+{
+    public int UltimoNossoNumero { get; set; }
+    public List<Boleto> Boletos { get; set; } = [];
+    public Dictionary<string, Webhook> Webhooks { get; set; } = [];
+
+    [JsonIgnore] public object Trava { get; } = new();
+    private string arquivo;
+
+    /// <summary>The state kept in <paramref name="arquivo"/>, or an empty one kept in memory only when it is null.</summary>
+    public static Estado Abrir(string arquivo)
+    {
+        var estado = arquivo != null && File.Exists(arquivo)
+            ? JsonSerializer.Deserialize<Estado>(File.ReadAllText(arquivo))
+            : new Estado();
+        estado.arquivo = arquivo;
+        return estado;
+    }
+
+    /// <summary>Called under <see cref="Trava"/> after each change.</summary>
+    public void Gravar()
+    {
+        if (arquivo != null)
+            File.WriteAllText(arquivo, JsonSerializer.Serialize(this));
+    }
+}
+
 /// <summary>The slips of every wallet (Sicoob client number), numbered in one nosso número sequence across all wallets.</summary>
 public class Cobranca
 {
@@ -52,9 +84,11 @@ public class Cobranca
     public const string Cooperativa = "0001";
     public const string EmAberto = "Em Aberto", Baixado = "Baixado", Liquidado = "Liquidado";
 
-    private int ultimoNossoNumero;
-    private readonly Dictionary<(int Cliente, int NossoNumero), Boleto> boletos = new();
-    private readonly object trava = new();
+    private readonly Estado estado;
+    private List<Boleto> boletos => estado.Boletos;
+    private object trava => estado.Trava;
+
+    public Cobranca(Estado estado) => this.estado = estado;
 
     private static DateOnly Hoje => DateOnly.FromDateTime(DateTime.Today);
 
@@ -72,7 +106,7 @@ public class Cobranca
         lock (trava)
         {
             int cliente = b.NumeroCliente ?? 0;
-            int nossoNumero = ++ultimoNossoNumero;
+            int nossoNumero = ++estado.UltimoNossoNumero;
 
             b.NumeroCliente = cliente;
             b.NossoNumero = nossoNumero;
@@ -82,7 +116,8 @@ public class Cobranca
             b.DataLiquidacao = null;
             b.ListaHistorico = [new Historico(Hoje, 1, "Entrada do título")];
             Codificar(b);
-            boletos[(cliente, nossoNumero)] = b;
+            boletos.Add(b);
+            estado.Gravar();
             return b;
         }
     }
@@ -91,8 +126,7 @@ public class Cobranca
     {
         lock (trava)
         {
-            return boletos.GetValueOrDefault((cliente ?? 0, nossoNumero))
-                ?? throw new BoletoException(404, "Boleto não encontrado.");
+            return Achar(cliente, nossoNumero);
         }
     }
 
@@ -101,7 +135,7 @@ public class Cobranca
         string doc = new string((cpfCnpj ?? "").Where(char.IsDigit).ToArray());
         lock (trava)
         {
-            return boletos.Values
+            return boletos
                 .Where(b => b.Pagador.NumeroCpfCnpj == doc
                             && (cliente == null || b.NumeroCliente == cliente)
                             && (inicio == null || b.DataVencimento >= inicio)
@@ -121,6 +155,7 @@ public class Cobranca
             b.DataVencimento = vencimento;
             Codificar(b);
             b.ListaHistorico.Add(new Historico(Hoje, 2, $"Prorrogação de vencimento para {vencimento:dd/MM/yyyy}"));
+            estado.Gravar();
         }
     }
 
@@ -131,6 +166,7 @@ public class Cobranca
             var b = EmAbertoOuErro(cliente, nossoNumero);
             b.SituacaoBoleto = Baixado;
             b.ListaHistorico.Add(new Historico(Hoje, 3, "Baixa solicitada pelo beneficiário"));
+            estado.Gravar();
         }
     }
 
@@ -144,18 +180,22 @@ public class Cobranca
             b.ValorPago = valor ?? b.Valor;
             b.DataLiquidacao = Hoje;
             b.ListaHistorico.Add(new Historico(Hoje, 4, $"Liquidação do título, valor pago {b.ValorPago:0.00}"));
+            estado.Gravar();
             return b;
         }
     }
 
     private Boleto EmAbertoOuErro(int? cliente, int nossoNumero)
     {
-        var b = boletos.GetValueOrDefault((cliente ?? 0, nossoNumero))
-            ?? throw new BoletoException(404, "Boleto não encontrado.");
+        var b = Achar(cliente, nossoNumero);
         if (b.SituacaoBoleto != EmAberto)
             throw new BoletoException(400, $"O boleto não está em aberto. Situação atual: {b.SituacaoBoleto}.");
         return b;
     }
+
+    private Boleto Achar(int? cliente, int nossoNumero)
+        => boletos.FirstOrDefault(b => b.NumeroCliente == (cliente ?? 0) && b.NossoNumero == nossoNumero)
+            ?? throw new BoletoException(404, "Boleto não encontrado.");
 
     private static void Codificar(Boleto b)
     {
@@ -170,8 +210,11 @@ public record Webhook(string WebhookUrl, string Chave, DateTimeOffset Criacao);
 /// <summary>The Efí Pix webhook registry: one webhook URL per Pix key.</summary>
 public class WebhooksPix
 {
-    private readonly Dictionary<string, Webhook> webhooks = new();
-    private readonly object trava = new();
+    private readonly Estado estado;
+    private Dictionary<string, Webhook> webhooks => estado.Webhooks;
+    private object trava => estado.Trava;
+
+    public WebhooksPix(Estado estado) => this.estado = estado;
 
     public Webhook Configurar(string chave, string webhookUrl)
     {
@@ -181,7 +224,9 @@ public class WebhooksPix
             throw new BoletoException(400, "A URL do webhook é inválida.");
         lock (trava)
         {
-            return webhooks[chave] = new Webhook(webhookUrl, chave, DateTimeOffset.UtcNow);
+            var webhook = webhooks[chave] = new Webhook(webhookUrl, chave, DateTimeOffset.UtcNow);
+            estado.Gravar();
+            return webhook;
         }
     }
 
@@ -202,6 +247,7 @@ public class WebhooksPix
         {
             if (chave == null || !webhooks.Remove(chave))
                 throw new BoletoException(404, "Não existe webhook associado a esta chave.");
+            estado.Gravar();
         }
     }
 }
