@@ -158,6 +158,10 @@ public partial class AdicionarConsumidoraDialog
             {
                 this.Instalacoes = result.Data.Itens;
                 this.InstalacoesFiltradas = this.Instalacoes;
+                // A consumer already plugged in (the edit path) shows its own quota and target.
+                InstalacaoSelecionada = Instalacoes.FirstOrDefault(x => x.Id == ConsumidoraGeradora.ConsumidoraId);
+                if (InstalacaoSelecionada != null)
+                    CompensacaoAlvo = this.GetAlvoByQuota(this.Usina, Convert.ToInt32(ConsumidoraGeradora.Quota));
             }
             else
             {

@@ -454,6 +454,12 @@ namespace ElleTra.WebAssembly.Pages.Instalacoes
         {
             var ret = await radzenDialog.OpenAsync<AdicionarConsumidoraDialog>($"Editar Consumidora " + consumidoraGeradora.ConsumidoraNumInstalacao,
                   new Dictionary<string, object>() { { "ConsumidoraGeradora", consumidoraGeradora } }, new DialogOptions());
+
+            if (ret is ConsumidoraGeradoraDto)
+            {
+                await SalvarConsumidoras();
+                StateHasChanged();
+            }
         }
 
         private void Sair()
