@@ -161,7 +161,7 @@ public partial class AdicionarConsumidoraDialog
                 // A consumer already plugged in (the edit path) shows its own quota and target.
                 InstalacaoSelecionada = Instalacoes.FirstOrDefault(x => x.Id == ConsumidoraGeradora.ConsumidoraId);
                 if (InstalacaoSelecionada != null)
-                    CompensacaoAlvo = this.GetAlvoByQuota(this.Usina, Convert.ToInt32(ConsumidoraGeradora.Quota));
+                    QuotaChanged(ConsumidoraGeradora.Quota);
             }
             else
             {
