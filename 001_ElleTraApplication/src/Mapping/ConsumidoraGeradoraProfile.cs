@@ -16,6 +16,7 @@ public class ConsumidoraGeradoraProfile : Profile
         CreateMap<ConsumidoraGeradora, ConsumidoraGeradoraDto>()
             .ForMember(d => d.GeradoraNumInstalacao, o => o.MapFrom(s => s.Geradora.NumeroInstalacao))
             .ForMember(d => d.ConsumidoraNumInstalacao, o => o.MapFrom(s => s.Consumidora.NumeroInstalacao))
+            .ForMember(d => d.GeradoraGeracaoOferecida, o => o.MapFrom(s => s.Geradora.GeracaoOferecia))
             .ReverseMap()
             .ForAllMembers(d => { if (ignorar.Contains(d.DestinationMember.Name)) d.Ignore(); });
     }
