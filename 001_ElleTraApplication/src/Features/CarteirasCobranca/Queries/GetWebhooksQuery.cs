@@ -26,6 +26,9 @@ namespace ElleTra.Application.Features.CarteirasCobranca.Queries
         {
             var response = await _pixService.ListarWebhooks(request);
 
+            if (!response.Succeeded)
+                return await Response<WebhookListResponse>.FailAsync(response.Messages);
+
             return await Response<WebhookListResponse>.SuccessAsync(response.Data, response.Messages);
         }
     }
