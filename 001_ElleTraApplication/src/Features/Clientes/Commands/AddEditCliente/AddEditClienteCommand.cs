@@ -104,7 +104,7 @@ namespace ElleTra.Application.Features.Clientes.Commands.AddEditCliente
                         if (repo.Clientes.Any(x => !x.Excluido && x.CpfCnpj == request.Model.CpfCnpj))
                             return await Response<int>.FailAsync("Já existe um cliente cadastrado com esse CPF/CNPJ. Busque por ele, altere ou exclua o mesmo;");
                     }
-                    else if (user.FindFirst("http://schemas.microsoft.com/ws/2008/06/identity/claims/role")?.Value.Contains("Clientes.Cadastrar.SemCpfCnpj") == false)
+                    else if (!user.FindAll("http://schemas.microsoft.com/ws/2008/06/identity/claims/role").Any(c => c.Value.Contains("Clientes.Cadastrar.SemCpfCnpj")))
                     {
                         return await Response<int>.FailAsync("O CPF do cliente deve ser informado.");
                     }
@@ -183,7 +183,7 @@ namespace ElleTra.Application.Features.Clientes.Commands.AddEditCliente
                         if (repo.Clientes.Any(x => !x.Excluido && x.CpfCnpj == request.Model.CpfCnpj && x.Id != request.Model.Id))
                             return await Response<int>.FailAsync("Já existe um cliente cadastrado com esse CPF/CNPJ. Busque por ele, altere ou exclua o mesmo;");
                     }
-                    else if (user.FindFirst("http://schemas.microsoft.com/ws/2008/06/identity/claims/role")?.Value.Contains("Clientes.Cadastrar.SemCpfCnpj") == false)
+                    else if (!user.FindAll("http://schemas.microsoft.com/ws/2008/06/identity/claims/role").Any(c => c.Value.Contains("Clientes.Cadastrar.SemCpfCnpj")))
                     {
                         return await Response<int>.FailAsync("O CPF do cliente deve ser informado.");
                     }
