@@ -72,7 +72,13 @@ namespace ElleTra.Application.Features.Clientes.Commands.AutoCadastro
                 {
                     return await Response.FailAsync("Já existe um usuário cadastrado com esse Email");
                 }
-                mapper.Map(request, devoto);
+                if (devoto == null)
+                {
+                    devoto = mapper.Map<Cliente>(request);
+                    await repo.Clientes.AddAsync(devoto);
+                }
+                else
+                    mapper.Map(request, devoto);
             }
             else
             {
