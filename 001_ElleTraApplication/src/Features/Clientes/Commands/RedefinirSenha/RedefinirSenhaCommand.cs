@@ -48,6 +48,8 @@ namespace ElleTra.Application.Features.Clientes.Commands.RedefinirSenha
             }
 
             devoto.HashSenha = request.NovoHash;
+            devoto.ResetSenhaToken = null;
+            devoto.ResetSenhaExpiracao = null;
 
             await repo.SaveChangesAsync(cancellationToken);
 
