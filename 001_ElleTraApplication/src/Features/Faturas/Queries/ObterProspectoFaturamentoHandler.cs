@@ -74,7 +74,7 @@ internal class ObterProspectoFaturamentoHandler : RepoMapperCacheHandler, IReque
                     NomeCliente = c.Cliente.Nome,
                     InstalacaoCadastrada = c is not null,
                     CriacaoLocal = consumoCompensacao is null,
-                    Consumo = consumoCompensacao is null ? 0 : consumoCompensacao.Consumo!.Value,
+                    Consumo = consumoCompensacao is null ? 0 : consumoCompensacao.Consumo ?? 0,
                     Injetado = consumoCompensacao is null ? 0 : consumoCompensacao.Compensacao!.Value,
                     NumeroInstalacao = c.Instalacao.NumeroInstalacao,
                     Desconto = c?.Desconto ?? 0,
