@@ -68,6 +68,8 @@ namespace ElleTra.Application.Features.Titulos.Events
                     titulo.Estado = EstadoTitulo.EmAberto;
                     titulo.NossoNumero = titSicoob.NossoNumero;
 
+                    await repo.SaveChangesAsync(CancellationToken.None);
+
                     await Task.Delay(60);
                 }
 
