@@ -149,7 +149,7 @@ namespace ElleTra.Application.Features.Titulos.Queries
                     t.CnpjEmpresa = dadosConfigs.Cnpj.FormatarCpfCnpj();
 
                     t.ConsumoTotal = item.Consumo?.ToString("#0");
-                    t.ValorConsumoTotal = item.Contrato.ValorKwh * item.Consumo.Value;
+                    t.ValorConsumoTotal = item.Contrato.ValorKwh * item.Consumo.GetValueOrDefault();
                     t.Injetado = item.Compensado?.ToString("#0");
                     // Energy billed by the utility is consumption minus compensation; if either is
                     // null, the result is null and the text is null.
@@ -166,7 +166,7 @@ namespace ElleTra.Application.Features.Titulos.Queries
                     t.ValorKwhConcessionaria = item.Contrato.ValorKwh;
                     // For example, 300 consumed minus 200 compensated leaves 100 kWh, which is
                     // multiplied by the contract's kWh price.
-                    t.ValorConsumoConcessionaria = item.Contrato.ValorKwh * (item?.Consumo - item?.Compensado).Value;
+                    t.ValorConsumoConcessionaria = item.Contrato.ValorKwh * (item?.Consumo - item?.Compensado).GetValueOrDefault();
 
                     list.Add(t);
 
