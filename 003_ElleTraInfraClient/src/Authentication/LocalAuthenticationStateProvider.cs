@@ -23,8 +23,7 @@ namespace ElleTra.Infra.Client.Authentication
 
         public override async Task<AuthenticationState> GetAuthenticationStateAsync()
         {
-            // A token renewed by AuthenticationManager.RefreshToken is stored as JSON, in quotes.
-            var token = (await localStorage.GetItemAsStringAsync(StorageConstants.Local.AuthToken))?.Trim('"');
+            var token = await localStorage.GetItemAsStringAsync(StorageConstants.Local.AuthToken);
             if (string.IsNullOrWhiteSpace(token))
             {
                 return new AuthenticationState(new ClaimsPrincipal(new ClaimsIdentity()));

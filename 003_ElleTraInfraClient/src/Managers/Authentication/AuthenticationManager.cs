@@ -47,6 +47,7 @@ namespace ElleTra.Infra.Client.Managers.Authentication
                 // The token must be stored before StateChangedAsync, because the provider builds
                 // the user from what local storage holds.
                 await localStorage.SetItemAsStringAsync(StorageConstants.Local.AuthToken, result.Data.Token);
+                await localStorage.SetItemAsStringAsync(StorageConstants.Local.RefreshToken, result.Data.RefreshToken);
                 // The image URL is stored only when present, so any previous value stays when none
                 // is returned.
                 if (!string.IsNullOrEmpty(result.Data.UserImageURL))
@@ -97,8 +98,8 @@ namespace ElleTra.Infra.Client.Managers.Authentication
             refreshToken = result.Data.RefreshToken;
             // Both tokens are replaced, since the server issues a new refresh token with every
             // renewal.
-            await localStorage.SetItemAsync(StorageConstants.Local.AuthToken, token);
-            await localStorage.SetItemAsync(StorageConstants.Local.RefreshToken, refreshToken);
+            await localStorage.SetItemAsStringAsync(StorageConstants.Local.AuthToken, token);
+            await localStorage.SetItemAsStringAsync(StorageConstants.Local.RefreshToken, refreshToken);
             httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             return token;
         }
