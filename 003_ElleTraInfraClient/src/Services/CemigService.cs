@@ -86,7 +86,7 @@ namespace ElleTra.Infra.Client.Services
                         Modalidade = x.Element("Modalidade").Value,
                         Instalacao = x.Element("Instalacao").Value,
                         PostoHorario = !string.IsNullOrEmpty(x.Element("Posto_horario").Value) ? Regex.Replace(x.Element("Posto_horario").Value, "([0-9]+,[0-9]+)(%)", "$1") : null,
-                        Quota = Convert.ToDecimal(Regex.Replace(x.Element("Quota").Value, "([0-9]+,[0-9]+)(%)", "$1")),
+                        Quota = Convert.ToDecimal(Regex.Replace(x.Element("Quota").Value, "([0-9]+(?:,[0-9]+)?)(%)", "$1")),
                         Consumo = Convert.ToDecimal(Regex.Replace(x.Element("Qtd_consumo").Value, "([0-9]{0,})([.]{1})([0-9]{0,2})([0-9]{0,})", "$1,$3")),
                         Geracao = Convert.ToDecimal(Regex.Replace(x.Element("Qtd_geracao").Value, "([0-9]{0,})([.]{1})([0-9]{0,2})([0-9]{0,})", "$1,$3")),
                         Compensacao = Convert.ToDecimal(Regex.Replace(x.Element("Qtd_compensacao").Value, "([0-9]{0,})([.]{1})([0-9]{0,2})([0-9]{0,})", "$1,$3")),
@@ -128,14 +128,14 @@ namespace ElleTra.Infra.Client.Services
                         var mesReferencia = fatura.Element("ZFAT_ISU_BILL_BT_HEADER3")?.Element("ZFAT_ISU_BILL_BT_HEADER3")?.Element("DGV_MES_CONTA")?.Value?.Split('/').FirstOrDefault();
                         var instalacao = fatura.Element("ZFAT_ISU_BILL_BT_HEADER2")?.Element("ZFAT_ISU_BILL_BT_HEADER2")?.Element("DGV_INSTALACAO")?.Value;
                         var quantidadeConsumo = fatura.Element("ZFAT_ISU_BILL_BT_LEITURA")?.Element("ZFAT_ISU_BILL_BT_LEITURA")?.Element("DGV_CONSUMO_01")?.Value;
-                        var quantidadeGeracao = graphsGdI ? fatura?.Element("ZFAT_ISU_BILL_BT_ITENS")?.Elements("ZFAT_ISU_BILL_BT_ITENS")?.FirstOrDefault(y => y.Element("DGV_TEXTO_ITEM") != null && y.Element("DGV_TEXTO_ITEM")?.Value == "Energia compensada GD I")?.Element("DGV_QUANT")?.Value : fatura?.Element("ZFAT_ISU_BILL_BT_LEITURA")?.Elements("ZFAT_ISU_BILL_BT_LEITURA")?.FirstOrDefault(y => y.Element("DGV_TIPO_MED_02") != null && y.Element("DGV_TIPO_MED_02")?.Value == "Energia compensada GD I")?.Element("DGV_QUANT")?.Value;
+                        var quantidadeGeracao = graphsGdI ? fatura?.Element("ZFAT_ISU_BILL_BT_ITENS")?.Elements("ZFAT_ISU_BILL_BT_ITENS")?.FirstOrDefault(y => y.Element("DGV_TEXTO_ITEM") != null && y.Element("DGV_TEXTO_ITEM")?.Value == "Energia compensada GD I")?.Element("DGV_QUANT")?.Value : fatura?.Element("ZFAT_ISU_BILL_BT_LEITURA")?.Elements("ZFAT_ISU_BILL_BT_LEITURA")?.FirstOrDefault(y => y.Element("DGV_TIPO_MED_02") != null && y.Element("DGV_TIPO_MED_02").Value.Contains("Energia Injetad"))?.Element("DGV_QUANT")?.Value;
                         
                         // The balance comes from the first message containing "SALDO ATUAL DE
                         // GERAÇÃO", or from the DGV_CONSUMO_02 reading in the injected-energy
                         // case. Dots are removed as thousands separators, so "1.250" becomes 1250.
                         // A missing or unparseable value becomes 0.
                         var saldoAtualGeracao = graphsGdI ? fatura.Element("ZFAT_ISU_BILL_BT_MENSAGEM").Elements("ZFAT_ISU_BILL_BT_MENSAGEM").Any(e => e.Value.Contains("SALDO ATUAL DE GERAÇÃO")) ? Utilidades.ObterDecimalOuNulo(fatura.Element("ZFAT_ISU_BILL_BT_MENSAGEM").Elements("ZFAT_ISU_BILL_BT_MENSAGEM").FirstOrDefault(e => e.Value.Contains("SALDO ATUAL DE GERAÇÃO")).Value.Replace(".", "")) ?? 0 : 0
-                            : fatura.Element("ZFAT_ISU_BILL_BT_LEITURA").Elements("ZFAT_ISU_BILL_BT_LEITURA").Any(e => e.Value.Contains("Energia Injetad")) ? Utilidades.ObterDecimalOuNulo(fatura.Element("ZFAT_ISU_BILL_BT_LEITURA").Elements("ZFAT_ISU_BILL_BT_LEITURA").FirstOrDefault(x => x.Name == "DGV_CONSUMO_02")?.Value.Replace(".", "")) ?? 0 : 0;
+                            : fatura.Element("ZFAT_ISU_BILL_BT_LEITURA").Elements("ZFAT_ISU_BILL_BT_LEITURA").Any(e => e.Value.Contains("Energia Injetad")) ? Utilidades.ObterDecimalOuNulo(fatura.Element("ZFAT_ISU_BILL_BT_LEITURA").Elements("ZFAT_ISU_BILL_BT_LEITURA").FirstOrDefault(e => e.Value.Contains("Energia Injetad"))?.Element("DGV_CONSUMO_02")?.Value.Replace(".", "")) ?? 0 : 0;
 
                         var dadoGeracao = new DadoGeracaoDistribuidaDto
                         {
@@ -421,7 +421,7 @@ namespace ElleTra.Infra.Client.Services
         {
             var arquivoComprimidoExtensao = new[] { ".zip" };
 
-            return arquivoComprimidoExtensao.Contains(nome);
+            return arquivoComprimidoExtensao.Contains(Path.GetExtension(nome));
         }
     }
 }
