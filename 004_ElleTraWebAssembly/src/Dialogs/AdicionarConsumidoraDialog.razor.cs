@@ -117,6 +117,9 @@ public partial class AdicionarConsumidoraDialog
         if (String.IsNullOrEmpty(filtro))
         {
             InstalacoesFiltradas = Instalacoes;
+            timer.Dispose();
+            timer = null;
+            StateHasChanged();
             return;
         }
         else
