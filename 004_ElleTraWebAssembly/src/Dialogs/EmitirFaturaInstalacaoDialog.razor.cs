@@ -98,8 +98,11 @@ namespace ElleTra.WebAssembly.Dialogs
         private async Task SelecionarInstalacao(InstalacaoDto instalacao)
         {
             InstalacaoSelecionada = instalacao;
+            Contrato = null;
+            ClienteDto = null;
             await CarregarContrato();
-            step++;
+            if (Contrato != null)
+                step++;
         }
 
         /// <summary>
@@ -124,9 +127,10 @@ namespace ElleTra.WebAssembly.Dialogs
             if (InstalacaoId.HasValue)
             {
                 // FirstOrDefault yields null when no installation in the list has that Id. This
-                // path sets only the selection and the step and does not call CarregarContrato.
+                // path sets the selection and the step and then calls CarregarContrato.
                 InstalacaoSelecionada = Instalacoes.FirstOrDefault(i => i.Id == InstalacaoId);
                 step = 1;
+                await CarregarContrato();
             }
         }
 
@@ -404,6 +408,7 @@ namespace ElleTra.WebAssembly.Dialogs
                     botoes.OpenComponent<RadzenButton>(11);
                     botoes.AddAttribute(12, "Text", step < 2 ? "Avançar" : "Emitir Fatura");
                     botoes.AddAttribute(13, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, Avancar));
+                    botoes.AddAttribute(14, "Disabled", (step == 0 && BloquearAvancar) || (step == 1 && (Contrato == null || ClienteDto == null)));
                     botoes.CloseComponent();
                 }));
                 content.CloseComponent();
