@@ -162,15 +162,15 @@ namespace ElleTra.WebAssembly.Dialogs
 
                 var ret2 = await radzenDialog.OpenAsync<VerificadorSenhaUsuarioDialog>("Informe sua senha para prosseguir...");
 
-                    // Only an explicit false is rejected; any other result, including a null from
-                    // closing the password dialog, continues to the closing request.
-                    if (ret2 is bool senhaValidada)
+                    // Only an explicit true continues; any other result, including a null from
+                    // closing the password dialog, stops before the closing request.
+                    if (ret2 is not bool senhaValidada)
+                        return;
+
+                    if (!senhaValidada)
                     {
-                        if (!senhaValidada)
-                        {
-                            await toast.ShowWarning("Senha incorreta");
-                            return;
-                        }
+                        await toast.ShowWarning("Senha incorreta");
+                        return;
                     }
 
                     // The flag tells the server whether to build the report bytes used below.
