@@ -101,15 +101,24 @@ public class BancoPage : ComponentBase
         {
             // The browser stream allows at most 512000 bytes (500 KiB), so larger files are
             // refused while reading rather than loaded into memory.
-            var stream = args.File.OpenReadStream(maxAllowedSize: 512000);
-            var bytes = new byte[stream.Length];
+            byte[] bytes;
             var byte1 = 0;
-            int read;
-            // ReadAsync may return fewer bytes than requested. The loop keeps reading at the
-            // running offset until the buffer is full or the stream returns 0.
-            while (byte1 < bytes.Length && (read = await stream.ReadAsync(bytes, byte1, bytes.Length - byte1)) > 0)
+            try
             {
-                byte1 += read;
+                var stream = args.File.OpenReadStream(maxAllowedSize: 512000);
+                bytes = new byte[stream.Length];
+                int read;
+                // ReadAsync may return fewer bytes than requested. The loop keeps reading at the
+                // running offset until the buffer is full or the stream returns 0.
+                while (byte1 < bytes.Length && (read = await stream.ReadAsync(bytes, byte1, bytes.Length - byte1)) > 0)
+                {
+                    byte1 += read;
+                }
+            }
+            catch (System.IO.IOException)
+            {
+                await toast.ShowWarning("O arquivo excede o tamanho máximo permitido de 500 KB.");
+                return;
             }
             // An empty read leaves the current logo untouched, so choosing an empty file does not
             // wipe an existing FileModel.
