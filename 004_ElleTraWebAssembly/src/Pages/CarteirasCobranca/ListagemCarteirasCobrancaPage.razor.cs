@@ -197,6 +197,9 @@ namespace ElleTra.WebAssembly.Pages.CarteirasCobranca
                             return;
                         }
 
+                        carteirasSelecionadas = null;
+                        await grid.RefreshDataAsync();
+
                     }
 
                 }
