@@ -63,9 +63,12 @@ public partial class ContaPage : ComponentBase
         if (ContaId > 0)
         {
             var ret = await contaManager.ObterAsync(ContaId);
-            if (!ret.Succeeded) await toast.ShowWarning(ret.Messages);
-            // If the lookup fails, the warning is shown but Conta is still assigned ret.Data, so
-            // the next line reads Saldo from whatever came back.
+            // If the lookup fails or returns no data, the warning is shown and Conta is left as it was.
+            if (!ret.Succeeded || ret.Data is null)
+            {
+                await toast.ShowWarning(ret.Messages);
+                return;
+            }
             Conta = ret.Data;
             this.saldo = Conta.Saldo;
         }
@@ -111,8 +114,9 @@ public partial class ContaPage : ComponentBase
 
         var option = UiConfigs.DialogOptions;
 
-        await radzenDialog.OpenAsync<ManipularCaixaDialog>($"Aumentar Troco do caixa: {Conta.Descricao}", parametros, option)
-            .ContinueWith(x => InvokeAsync(async () => Conta = (ContaDto)await x));
+        var ret = (await radzenDialog.OpenAsync<ManipularCaixaDialog>($"Aumentar Troco do caixa: {Conta.Descricao}", parametros, option)) as ContaDto;
+        if (ret is not null)
+            Conta = ret;
     }
 
     private async Task DiminuirTroco()
