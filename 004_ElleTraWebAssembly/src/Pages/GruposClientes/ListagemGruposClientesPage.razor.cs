@@ -64,6 +64,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            await LoadGridSettings();
         }
         async Task ToogleConfigs()
         {
@@ -121,9 +122,9 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
             if (selecionados == null)
             {
                 selecionados = new List<GrupoClienteDto> { cliente };
-                // Only the very first selection also marks the row in the grid. This is blocked on
-                // synchronously because the method is not async.
-                grid.SelectRow(cliente).Wait();
+                // Only the very first selection also marks the row in the grid. The returned task
+                // is not awaited because the method is not async.
+                _ = grid.SelectRow(cliente);
             }
             else
             {
@@ -194,7 +195,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                             result.Messages.ForEach(async msg => await toast.ShowError(msg));
                             return;
                         }
-
+                        selecionados = null;
                         await grid.RefreshDataAsync();
                     }
                 }
@@ -349,7 +350,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                             }
                             botoes.OpenComponent<RadzenButton>(50);
                             botoes.AddAttribute(51, "Icon", "settings");
-                            botoes.AddAttribute(52, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, () => ToggleConfigs()));
+                            botoes.AddAttribute(52, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, ToogleConfigs));
                             botoes.AddComponentReferenceCapture(53, referencia => btnConfigs = (RadzenButton)referencia);
                             botoes.CloseComponent();
 
