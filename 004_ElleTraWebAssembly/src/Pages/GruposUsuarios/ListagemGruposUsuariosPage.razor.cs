@@ -87,6 +87,7 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            await LoadGridSettings();
         }
 
         /// <summary>
@@ -206,7 +207,10 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
                         if (!deleteResult.Succeeded)
                             deleteResult.Messages.ForEach(async msg => await toast.ShowError(msg));
                         else
+                        {
+                            selecionados = null;
                             await grid.RefreshDataAsync();
+                        }
                     }
                 }
                 else
@@ -285,6 +289,7 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
         private void ToggleConfigs()
         {
             configsOpen = !configsOpen;
+            _ = popupOptions.ToggleAsync(btnOptions.Element);
         }
 
         /// <summary>
