@@ -176,6 +176,8 @@ namespace ElleTra.WebAssembly.Pages.Recebimentos
             filtroModosPagamento = dadosModosPagamento.Select(x => x.Valor).ToList();
             filtroSituacoes = dadosSituacoes.Select(x => x.Valor).ToList();
 
+            await LoadStateAsync();
+
             await base.OnInitializedAsync();
 
         }
