@@ -201,6 +201,7 @@ namespace ElleTra.WebAssembly.Pages.TiposInstalacao
                         }
                         else
                         {
+                            tiposSelecionados = null;
                             await grid.RefreshDataAsync();
                         }
                     }
