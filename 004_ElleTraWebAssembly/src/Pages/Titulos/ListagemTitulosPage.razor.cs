@@ -196,8 +196,8 @@ public class ListagemTitulosPage : ComponentBase
         {
             titulosSelecionados = new List<TituloDto> { titulo };
             // Only the first selection is pushed to the grid here. Later additions and removals
-            // change only the list. .Wait() blocks until SelectRow finishes.
-            grid.SelectRow(titulo, true).Wait();
+            // change only the list. SelectRow runs without being awaited.
+            _ = grid.SelectRow(titulo, true);
         }
         else if (titulosSelecionados.Any(x => x.Id == titulo.Id))
         {
