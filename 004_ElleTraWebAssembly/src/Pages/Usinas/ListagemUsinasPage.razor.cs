@@ -69,6 +69,7 @@ namespace ElleTra.WebAssembly.Pages.Usinas
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            await LoadGridSettings();
         }
         DialogOptions dOpt = new DialogOptions
         {
