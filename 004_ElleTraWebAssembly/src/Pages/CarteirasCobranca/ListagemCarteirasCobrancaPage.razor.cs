@@ -69,6 +69,7 @@ namespace ElleTra.WebAssembly.Pages.CarteirasCobranca
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            await LoadGridSettings();
         }
 
 

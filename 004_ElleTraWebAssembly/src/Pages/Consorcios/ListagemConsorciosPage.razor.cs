@@ -90,6 +90,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            await LoadGridSettings();
         }
         private async Task LoadData(LoadDataArgs args)
         {

@@ -95,6 +95,7 @@ public class ContasPage : ComponentBase
     {
         AuthState = await AuthStateTask;
         await base.OnInitializedAsync();
+        await LoadStateAsync();
     }
 
     /// <summary>

@@ -77,6 +77,7 @@ namespace ElleTra.WebAssembly.Pages.Instalacoes
         protected override async Task OnInitializedAsync()
         {
                 await base.OnInitializedAsync();
+                await LoadGridSettings();
         }
 
         /// <summary>

@@ -81,6 +81,7 @@ namespace ElleTra.WebAssembly.Pages.TiposInstalacao
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            await LoadGridSettings();
         }
 
         async Task LoadData(LoadDataArgs args)
