@@ -17,14 +17,16 @@ public class CemigServiceTests
         "Geração", "Compensação", "Transferido", "Recebimento", "Saldo Atual", "Quantidade Saldo a Expirar", "Período Saldo a Expirar"
     };
 
-    [Fact]
-    public async Task Xml_de_saldos_vira_um_dado_por_linha()
+    [Theory]
+    [InlineData("40,5%", 40.5)]
+    [InlineData("100%", 100)]
+    public async Task Xml_de_saldos_vira_um_dado_por_linha(string quota, decimal valorQuota)
     {
-        var xml = """
+        var xml = $"""
             <Dados>
               <Linha>
                 <Periodo>2024/03</Periodo><Modalidade>Autoconsumo remoto</Modalidade><Instalacao>3012345678</Instalacao>
-                <Posto_horario></Posto_horario><Quota>40,5%</Quota>
+                <Posto_horario></Posto_horario><Quota>{quota}</Quota>
                 <Qtd_consumo>150.567</Qtd_consumo><Qtd_geracao>0</Qtd_geracao><Qtd_compensacao>120.5</Qtd_compensacao>
                 <Qtd_saldo_ant>10</Qtd_saldo_ant><Qtd_transferencia>0</Qtd_transferencia><Qtd_recebimento>130.25</Qtd_recebimento>
                 <Qtd_saldo_atual>19.75</Qtd_saldo_atual><Qtd_saldo_exp>0</Qtd_saldo_exp><Qtd_prox_saldo_exp>5</Qtd_prox_saldo_exp>
@@ -40,7 +42,7 @@ public class CemigServiceTests
         Assert.Equal("3012345678", dado.Instalacao);
         Assert.Equal(2024, dado.PeriodoAno);
         Assert.Equal(3, dado.PeriodoMes);
-        Assert.Equal(40.5m, dado.Quota);
+        Assert.Equal(valorQuota, dado.Quota);
         // Two decimals are kept and the rest dropped.
         Assert.Equal(150.56m, dado.Consumo);
         Assert.Equal(130.25m, dado.Recebimento);

@@ -353,6 +353,8 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
 
         var importado = Assert.Single(await TitulosAsync($"NossoNumero == {nossoNumero}"));
         Assert.Equal((c.ContratoId, c.ClienteId, 99.90m), (importado.ContratoId, importado.ClienteId, importado.ValorTitulo));
+        // An imported slip has no consumption, and it still prints.
+        Assert.Equal(99.90m, Assert.Single(Ok(await titulos.ImprimirTitulosAsync([importado.Id]))).ValorTotal);
     }
 
     [Fact]

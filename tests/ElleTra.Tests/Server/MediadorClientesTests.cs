@@ -52,7 +52,7 @@ public class MediadorClientesTests(ServidorFixture<MediadorClientesTests> servid
     }
 
     [Fact]
-    public async Task AutoCadastro_em_pre_cadastro_completa_o_cliente_sem_senha_e_recusa_o_que_ja_tem()
+    public async Task AutoCadastro_em_pre_cadastro_cria_ou_completa_o_cliente_sem_senha_e_recusa_o_que_ja_tem()
     {
         var cadastro = await Cadastro("Joao Pre Cadastro", preCadastro: true);
         await servidor.Servicos.Adicionar(new Cliente { Nome = "João", Email = cadastro.Email, CriadoEm = DateTime.Now });
@@ -63,6 +63,11 @@ public class MediadorClientesTests(ServidorFixture<MediadorClientesTests> servid
         Assert.Equal(cadastro.Nome, cliente.Nome);
         Assert.Equal(cadastro.HashSenha, cliente.HashSenha);
         Recusado(await servidor.EnviarAsync(cadastro), "Já existe um usuário cadastrado com esse Email");
+
+        // An e-mail with no customer yet gets a new one.
+        var novo = await Cadastro("Ana Pre Cadastro", preCadastro: true);
+        Ok(await servidor.EnviarAsync(novo));
+        Assert.Equal(novo.Nome, (await ClienteDoEmail(novo.Email)).Nome);
     }
 
     [Fact]
@@ -85,7 +90,7 @@ public class MediadorClientesTests(ServidorFixture<MediadorClientesTests> servid
     }
 
     [Fact]
-    public async Task RedefinirSenha_grava_o_novo_hash_e_recusa_token_expirado()
+    public async Task RedefinirSenha_grava_o_novo_hash_e_recusa_token_usado_ou_expirado()
     {
         var cliente = await servidor.Servicos.NovoCliente();
         var token = Guid.NewGuid();
@@ -94,6 +99,7 @@ public class MediadorClientesTests(ServidorFixture<MediadorClientesTests> servid
 
         Ok(await servidor.EnviarAsync(new RedefinirSenhaCommand { Token = token, NovoHash = novoHash }));
         Assert.Equal(novoHash, (await ClienteDoEmail(cliente.Email)).HashSenha);
+        Recusado(await servidor.EnviarAsync(new RedefinirSenhaCommand { Token = token, NovoHash = "OUTRO" }), "Token inválido");
 
         await DefinirToken(cliente.Id, token, DateTimeOffset.Now.AddMinutes(-1));
         Recusado(await servidor.EnviarAsync(new RedefinirSenhaCommand { Token = token, NovoHash = "OUTRO" }), "Token expirado");
