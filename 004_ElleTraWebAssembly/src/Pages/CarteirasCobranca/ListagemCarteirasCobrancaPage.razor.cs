@@ -116,7 +116,7 @@ namespace ElleTra.WebAssembly.Pages.CarteirasCobranca
             if (carteirasSelecionadas == null)
             {
                 carteirasSelecionadas = [cliente];
-                grid.SelectRow(cliente!).Wait();
+                _ = grid.SelectRow(cliente!);
                 return;
             }
 

@@ -160,7 +160,7 @@ public partial class ListagemClientesPage
         if (clientesSelecionados == null)
         {
             clientesSelecionados = new List<ClienteDto>() { cliente };
-            grid.SelectRow(cliente).Wait();
+            _ = grid.SelectRow(cliente);
         }
         else
         {

@@ -136,7 +136,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
             if (tiposSelecionados == null)
             {
                 tiposSelecionados = new List<ConsorcioDto> { cliente };
-                grid.SelectRow(cliente, true).Wait();
+                _ = grid.SelectRow(cliente, true);
             }
             else
             {

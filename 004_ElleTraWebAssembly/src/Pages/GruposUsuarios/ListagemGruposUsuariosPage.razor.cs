@@ -139,7 +139,7 @@ namespace ElleTra.WebAssembly.Pages.GruposUsuarios
             if (selecionados == null)
             {
                 selecionados = new List<GrupoUsuarioDto> { cliente };
-                grid.SelectRow(cliente, true).Wait();
+                _ = grid.SelectRow(cliente, true);
             }
             else if (selecionados.Any(x => x.Id == cliente.Id))
             {

@@ -129,7 +129,7 @@ namespace ElleTra.WebAssembly.Pages.Instalacoes
             if (tiposSelecionados == null)
             {
                 tiposSelecionados = new List<InstalacaoDto>() { cliente };
-                grid.SelectRow(cliente, true).Wait();
+                _ = grid.SelectRow(cliente, true);
             }
             else
             {

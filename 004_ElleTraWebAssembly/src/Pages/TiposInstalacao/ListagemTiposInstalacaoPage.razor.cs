@@ -131,8 +131,8 @@ namespace ElleTra.WebAssembly.Pages.TiposInstalacao
             if (tiposSelecionados == null)
             {
                 tiposSelecionados = new List<TipoInstalacaoDto>() { cliente };
-                // Blocks on the grid's async SelectRow, because this handler is synchronous.
-                grid.SelectRow(cliente, true).Wait();
+                // The grid's SelectRow is not awaited, because this handler is synchronous.
+                _ = grid.SelectRow(cliente, true);
             }
             else if (tiposSelecionados.Any(x => x.Id == cliente.Id))
             {

@@ -148,7 +148,7 @@ namespace ElleTra.WebAssembly.Pages.Usinas
                 // The first checked row starts a new list and is also selected in the grid, so the
                 // grid's own selection stays in step with the checkboxes.
                 tiposSelecionados = new System.Collections.Generic.List<InstalacaoDto> { cliente };
-                grid.SelectRow(cliente, true).Wait();
+                _ = grid.SelectRow(cliente, true);
             }
             
         }
