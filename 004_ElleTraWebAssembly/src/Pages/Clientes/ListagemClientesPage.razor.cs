@@ -234,6 +234,7 @@ public partial class ListagemClientesPage
                     }
 
                     await toast.ShowSuccess("Cliente excluido com sucesso");
+                    clientesSelecionados = null;
                     await grid.RefreshDataAsync();
                 }
             }

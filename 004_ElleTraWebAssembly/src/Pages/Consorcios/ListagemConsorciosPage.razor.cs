@@ -213,6 +213,7 @@ namespace ElleTra.WebAssembly.Pages.Consorcios
                             return;
                         }
 
+                        tiposSelecionados = null;
                         await grid.RefreshDataAsync();
                     }
                 }

@@ -177,6 +177,7 @@ namespace ElleTra.WebAssembly.Pages.Instalacoes
                             return;
                         }
 
+                        tiposSelecionados = null;
                         await grid.RefreshDataAsync();
                     }
                 }

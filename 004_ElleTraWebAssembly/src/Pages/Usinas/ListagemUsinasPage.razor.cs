@@ -200,6 +200,7 @@ namespace ElleTra.WebAssembly.Pages.Usinas
                             });
                             return;
                         }
+                        tiposSelecionados = null;
                         await grid.RefreshDataAsync();
                         return;
                     }
