@@ -117,10 +117,6 @@ public partial class AdicionarConsumidoraDialog
         if (String.IsNullOrEmpty(filtro))
         {
             InstalacoesFiltradas = Instalacoes;
-            timer.Dispose();
-            timer = null;
-            StateHasChanged();
-            return;
         }
         else
         {
