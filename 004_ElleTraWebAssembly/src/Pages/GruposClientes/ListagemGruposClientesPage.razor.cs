@@ -42,7 +42,6 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
         RadzenButton? btnConfigs;
         Radzen.Blazor.RadzenPopup? popConfigs;
         private int itensPagina = 20;
-        bool configsOpen;
         int Count = 0;
         private DataGridSettings dataGridSettings;
         /// <summary>
@@ -263,7 +262,6 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                 args.Settings = DataGridSettings;
             }
         }
-        private void ToggleConfigs() => configsOpen = !configsOpen;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
