@@ -466,4 +466,21 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
         Assert.Equal([$"Instalação {c.Instalacao} sem contrato ativo."], retorno.Problemas);
         Assert.Empty(await TitulosAsync($"ClienteId == {c.ClienteId}"));
     }
+
+    [Fact]
+    public async Task Importar_dados_GD_por_modalidade_mantendo_a_maior_compensacao()
+    {
+        var dados = Admin<IDadosGeracaoDistribuidaManager>();
+        var c = await CadastrarAsync(comContrato: false);
+        DadoGeracaoDistribuidaDto Dado(string modalidade, decimal compensacao, ModoDadoGeracao modo = ModoDadoGeracao.ImportadoAqruivoGD) =>
+            new() { Instalacao = c.Instalacao, Modalidade = modalidade, PeriodoAno = 2026, PeriodoMes = 3, Compensacao = compensacao, ModoDadoGeracao = modo };
+        Ok(await dados.SavarDadoGD(Dado("Autoconsumo", 100, ModoDadoGeracao.Manual)));
+
+        // ImportacaoArquivoCemigPage sends every row of its files at once; InstalacaoPage then lists the installation's rows.
+        Assert.Equal(2, Ok(await dados.ImportarDadosGDCemig([Dado("Autoconsumo", 150), Dado("Geração compartilhada", 80)])));
+        var gravados = Ok(await dados.DadosGeracaoPaginadosAsync(new BasePagedQuery { Busca = $"Instalacao == \"{c.Instalacao}\"" })).Itens;
+        Assert.Equal([("Autoconsumo", 150m), ("Geração compartilhada", 80m)], gravados.Select(d => (d.Modalidade, d.Compensacao)).Order());
+
+        Recusado(await dados.SavarDadoGD(Dado("Geração compartilhada", 90, ModoDadoGeracao.Manual)), "Dado já importado por arquivo GD");
+    }
 }

@@ -29,13 +29,12 @@ namespace ElleTra.Application.Features.DadosGeracaoDistribuida.Commands
 		{
 			try
 			{
-				// The key is installation + year + month + modality, and rows in GD or GDLocal
-				// mode are never matched here.
-				DadoGeracaoDistribuida dadoExistente = await repo.DadosGeracaoDistribuida.FirstOrDefaultAsync(x => x.Instalacao == request.Dado.Instalacao && x.PeriodoAno == request.Dado.PeriodoAno && x.PeriodoMes == request.Dado.PeriodoMes && x.Modalidade == request.Dado.Modalidade && x.Modo != ModoDadoGeracao.ImportadoAqruivoGD
-				&& x.Modo != ModoDadoGeracao.ImportadoAqruivoGD27Col);
+				// The key is installation + year + month + modality; a row imported from a GD
+				// file is matched here and refused.
+				DadoGeracaoDistribuida dadoExistente = await repo.DadosGeracaoDistribuida.FirstOrDefaultAsync(x => x.Instalacao == request.Dado.Instalacao && x.PeriodoAno == request.Dado.PeriodoAno && x.PeriodoMes == request.Dado.PeriodoMes && x.Modalidade == request.Dado.Modalidade);
 				if (dadoExistente != null)
 				{
-					if(dadoExistente.Modo != ModoDadoGeracao.ImportadoAqruivoGD)
+					if(dadoExistente.Modo != ModoDadoGeracao.ImportadoAqruivoGD && dadoExistente.Modo != ModoDadoGeracao.ImportadoAqruivoGD27Col)
 					{
 						mapper.Map(request.Dado, dadoExistente);
 					}
@@ -98,14 +97,13 @@ namespace ElleTra.Application.Features.DadosGeracaoDistribuida.Commands
 					.Select(g => g.OrderByDescending(d => d.Compensacao).First())
 					.ToList();
 
-				// One database lookup per row. Unlike the grouping key, this lookup ignores
-				// modality, so it matches the first row for installation + period.
+				// One database lookup per row, by the same key as the grouping.
 				foreach (var item in request.Dados)
 				{
 					DadoGeracaoDistribuida dado = mapper.Map<DadoGeracaoDistribuida>(item);
 
 					var t = await repo.DadosGeracaoDistribuida
-					.FirstOrDefaultAsync(x => x.Instalacao == dado.Instalacao && x.PeriodoAno == dado.PeriodoAno && x.PeriodoMes == dado.PeriodoMes);
+					.FirstOrDefaultAsync(x => x.Instalacao == dado.Instalacao && x.PeriodoAno == dado.PeriodoAno && x.PeriodoMes == dado.PeriodoMes && x.Modalidade == dado.Modalidade);
 
 					bool atualizado = false;
 
@@ -116,8 +114,8 @@ namespace ElleTra.Application.Features.DadosGeracaoDistribuida.Commands
 							continue;
 						                      
 
-						// O existente não é maior → não atualiza
-						if (t.Compensacao <= item.Compensacao)
+						// O existente não é menor → não atualiza
+						if (t.Compensacao >= item.Compensacao)
 							continue;						
 
 						// Atualizar existente
