@@ -12,6 +12,7 @@ using ElleTra.Infra.Client.Managers.Clientes;
 using ElleTra.Infra.Client.Managers.Consorcios;
 using ElleTra.Infra.Client.Managers.Contas;
 using ElleTra.Infra.Client.Managers.Contratos;
+using ElleTra.Infra.Client.Managers.DadosGeracaoDistribuida;
 using ElleTra.Infra.Client.Managers.GruposClientes;
 using ElleTra.Infra.Client.Managers.GruposUsuarios;
 using ElleTra.Infra.Client.Managers.Instalacoes;
@@ -220,8 +221,12 @@ public class CadastrosTests(ServidorFixture<CadastrosTests> servidor) : IClassFi
 
         var consumidora = Assert.Single(Ok(await instalacoes.ObterConsumidorasAsync(usinaId)));
         Assert.Equal((consumidoraId, "3008880002", 30m), (consumidora.ConsumidoraId, consumidora.ConsumidoraNumInstalacao, consumidora.Quota));
+        foreach (short mes in new short[] { 5, 3 })
+        {
+            Ok(await Admin<IDadosGeracaoDistribuidaManager>().SavarDadoGD(new DadoGeracaoDistribuidaDto { Instalacao = "3008880001", Modalidade = "Autoconsumo", PeriodoAno = 2026, PeriodoMes = mes }));
+        }
         var usina = Ok(await instalacoes.ObterUsinaPorIdAsync(new(usinaId)));
-        Assert.Equal(("3008880001", 700), (usina.NumeroInstalacao, usina.GeracaoRestante));
+        Assert.Equal(("3008880001", 700, "05/2026"), (usina.NumeroInstalacao, usina.GeracaoRestante, usina.PeridoSaldo));
         var linha = Assert.Single(Ok(await instalacoes.ObterUsinasPaginadasAsync(new BasePagedQuery { Busca = Contem("NumeroInstalacao", "3008880001") })).Itens);
         Assert.Equal<(decimal?, decimal?)>((30m, 700m), (linha.QuotaUtilizada, linha.GeracaoRestante));
     }

@@ -59,7 +59,7 @@ internal class ObterUsinaHandler : RepoMapperCacheHandler, IRequestHandler<Obter
                                                   QuantidadeModulos = x.QuantidadeModulos,
                                                   PotenciaIndividualModulos = x.PotenciaIndividualModulos,
                                                   PossuiTelhado = x.PossuiTelhado,
-                                                  PeridoSaldo = repo.DadosGeracaoDistribuida.OrderByDescending(dg => dg.Periodo).LastOrDefault().Periodo.ToString("MM/yyyy"),
+                                                  PeridoSaldo = repo.DadosGeracaoDistribuida.OrderByDescending(dg => dg.Periodo).FirstOrDefault().Periodo.ToString("MM/yyyy"),
                                                   QuotaUtilizada = repo.ConsumidorasGeradoras.Where(dg => dg.GeradoraId == x.Id).Sum(dg => dg.Quota),
                                               })
                                               .FirstOrDefaultAsync(x => x.Id == request.Id, cancellationToken);
