@@ -46,7 +46,7 @@ namespace ElleTra.Application.Validations
 
             RuleFor(x => x.TelefoneFixo).Custom((t, v) =>
             {
-                if (!string.IsNullOrEmpty(t) && !Utilidades.ValidarCelular(t))
+                if (!string.IsNullOrEmpty(t) && !Utilidades.ValidarTelefone(t))
                 {
                     v.AddFailure("Número de telefone fixo inválido");
                 }

@@ -28,6 +28,7 @@ public class ValidacoesTests
 
         cliente.CpfCnpj = "52998224725";
         cliente.TelefoneCelular = "3133334444";
+        cliente.TelefoneFixo = "3133334444";
         Assert.Equal(["Número de telefone celular inválido"], Erros(await new ClienteValidation(new UsuarioAtual()).ValidateAsync(cliente)));
     }
 
