@@ -287,7 +287,7 @@ public partial class CarteiraCobrancaPage : ComponentBase
 
             await CarregarModel();
             // The server's first message is preferred over the default text.
-            await toast.ShowSuccess(ret.Messages.First() ?? "Imagem de fundo alterada com sucesso!");
+            await toast.ShowSuccess(ret.Messages.FirstOrDefault() ?? "Imagem de fundo alterada com sucesso!");
             StateHasChanged();
         }
         catch (Exception ex)
@@ -314,7 +314,7 @@ public partial class CarteiraCobrancaPage : ComponentBase
             }
 
             await CarregarModel();
-            await toast.ShowSuccess(ret.Messages.First() ?? "Certificado EFI alterado com sucesso!");
+            await toast.ShowSuccess(ret.Messages.FirstOrDefault() ?? "Certificado EFI alterado com sucesso!");
             // The certificate password is saved through Salvar, not through this upload.
             await toast.ShowInfo("Não esqueça de informar a senha do certificado caso o mesmo possua uma");
             StateHasChanged();
