@@ -29,6 +29,20 @@ public static class Permissions
         public const string Excluir = "Clientes.Excluir";
     }
 
+    public static class Consorcios
+    {
+        public const string Cadastrar = "Consorcios.Cadastrar";
+        public const string Editar = "Consorcios.Editar";
+        public const string Excluir = "Consorcios.Excluir";
+    }
+
+    public static class GruposClientes
+    {
+        public const string Cadastrar = "GruposClientes.Cadastrar";
+        public const string Editar = "GruposClientes.Editar";
+        public const string Excluir = "GruposClientes.Excluir";
+    }
+
     public static class GruposUsuarios
     {
         public const string Cadastrar = "GruposUsuarios.Cadastrar";

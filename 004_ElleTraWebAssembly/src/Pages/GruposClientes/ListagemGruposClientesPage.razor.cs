@@ -318,7 +318,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                         cabecalho.AddAttribute(34, "Style", "max-height:30px;");
                         cabecalho.AddAttribute(35, "ChildContent", (RenderFragment)(botoes =>
                         {
-                            if (TemPermissao("TiposInstalacao.Cadastrar"))
+                            if (TemPermissao("GruposClientes.Cadastrar"))
                             {
                                 botoes.OpenComponent<RadzenButton>(36);
                                 botoes.AddAttribute(37, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, AdicionarGrupoCliente));
@@ -326,7 +326,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                                 botoes.AddAttribute(39, "Text", "Novo");
                                 botoes.CloseComponent();
                             }
-                            if (TemPermissao("TiposInstalacao.Editar"))
+                            if (TemPermissao("GruposClientes.Editar"))
                             {
                                 botoes.OpenComponent<RadzenButton>(40);
                                 botoes.AddAttribute(41, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, EditarGrupoCliente));
@@ -337,7 +337,7 @@ namespace ElleTra.WebAssembly.Pages.GruposClientes
                                 botoes.AddAttribute(44, "Text", "Editar");
                                 botoes.CloseComponent();
                             }
-                            if (TemPermissao("TiposInstalacao.Excluir"))
+                            if (TemPermissao("GruposClientes.Excluir"))
                             {
                                 botoes.OpenComponent<RadzenButton>(45);
                                 botoes.AddAttribute(46, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, ExcluirGrupoCliente));
