@@ -341,6 +341,8 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
         });
         resposta.EnsureSuccessStatusCode();
         var nossoNumero = (await resposta.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("resultado").GetProperty("nossoNumero").GetInt32();
+        // Paid before the import: the slip comes in open, so the next sync turns the payment into a receipt.
+        (await http.PostAsync(Sicoob($"boletos/{nossoNumero}/pagar?numeroCliente={FaturamentoFixture.NumeroClienteSicoob}"), null)).EnsureSuccessStatusCode();
 
         // ClientePage.ConsultarBoletos: first a look, then the import (twice adds nothing more).
         var titulos = Admin<ITituloManager>();
@@ -352,7 +354,7 @@ public class FaturamentoTests(FaturamentoFixture f) : IClassFixture<FaturamentoF
         Ok(await titulos.ConsultarBoletosPagadorAsync(consulta));
 
         var importado = Assert.Single(await TitulosAsync($"NossoNumero == {nossoNumero}"));
-        Assert.Equal((c.ContratoId, c.ClienteId, 99.90m), (importado.ContratoId, importado.ClienteId, importado.ValorTitulo));
+        Assert.Equal((c.ContratoId, c.ClienteId, 99.90m, EstadoTitulo.EmAberto), (importado.ContratoId, importado.ClienteId, importado.ValorTitulo, importado.Estado));
         // An imported slip has no consumption, and it still prints.
         Assert.Equal(99.90m, Assert.Single(Ok(await titulos.ImprimirTitulosAsync([importado.Id]))).ValorTotal);
     }

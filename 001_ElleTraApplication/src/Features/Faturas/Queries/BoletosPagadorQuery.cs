@@ -84,9 +84,9 @@ namespace ElleTra.Application.Features.Faturas.Queries
                             titulo.ContratoId = request.ContratoId;
                             titulo.ClienteId = clienteId;
                             titulo.CarteiraCobrancaId = carteira.Id;
-                            // This sets the state on the returned DTO, not on the new Titulo
-                            // entity. The entity keeps whatever the mapping produced.
-                            item.Estado = EstadoTitulo.EmAberto;
+                            // The new Titulo starts open, whatever the bank's state, so the sync
+                            // settles it. The returned DTO keeps the bank's state.
+                            titulo.Estado = EstadoTitulo.EmAberto;
                             titulo.Importado = true;
 
                             repo.Titulos.Add(titulo);
